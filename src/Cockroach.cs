@@ -33,7 +33,7 @@ public class Cockroach : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-        if (GameManager.Instance.GameState == GameManager.State.Paused)
+        if (GameManager.Instance.GameState == GameManager.State.Pause)
         {
             return;
         }

@@ -13,7 +13,7 @@ public class ConveyerBelt : MonoBehaviour {
 	}
 	
 	void OnTriggerStay(Collider collision) {
-		if(GameManager.Instance.GameState != GameManager.State.Paused) {
+		if(GameManager.Instance.GameState != GameManager.State.Pause) {
 			if(collision.gameObject.layer == LayerMask.NameToLayer("Player")) {
 				pushForce = new Vector3(conveyerSpeed, 0f, 0f);
 				

@@ -3,14 +3,14 @@ using UnityEngine;
 public class CornerTrigger : MonoBehaviour {
 	
 	/// <summary>
-	/// In a corner a box can't be pushed. Only Normal Boxes and KeyBoxes are affected, and exit
+	/// In a corner a box can't be pushed. Only red (pushable) boxes and key boxes are affected, and exit
 	/// restores pushability.
 	/// </summary>
 	void OnTriggerEnter(Collider collider) {
 		if(collider.gameObject.layer == LayerMask.NameToLayer("Box")) {
 			if(collider.gameObject.tag == "Box") {
 				Box BoxScript = collider.gameObject.GetComponent<Box>();
-				if(BoxScript.type == Box.Type.Normal) {
+				if(BoxScript.type == Box.Type.Red) {
 					BoxScript.pushable = false;
 				}
 			}
@@ -25,7 +25,7 @@ public class CornerTrigger : MonoBehaviour {
 		if(collider.gameObject.layer == LayerMask.NameToLayer("Box")) {
 			if(collider.gameObject.tag == "Box") {
 				Box BoxScript = collider.gameObject.GetComponent<Box> ();
-				if(BoxScript.type == Box.Type.Normal) {
+				if(BoxScript.type == Box.Type.Red) {
 					BoxScript.pushable = true;
 				}
 			}

@@ -23,7 +23,7 @@ public class CrazyGas : MonoBehaviour {
 	void Update () {
 		// On pausing, the pending reset is stopped. Pause_Co restarts it with the time left once
 		// play resumes.
-		if(GameManager.Instance.GameState == GameManager.State.Paused && gassed) {
+		if(GameManager.Instance.GameState == GameManager.State.Pause && gassed) {
 			gassed = false;
 			StopCoroutine("ResetBackground_Coroutine");
 			StartCoroutine("Pause_Co");
@@ -58,7 +58,7 @@ public class CrazyGas : MonoBehaviour {
 		yield return new WaitForSeconds(newTime);
 		
 		// If paused when the wait ends, the reset is skipped and left to Pause_Co.
-		if(GameManager.Instance.GameState != GameManager.State.Paused) {
+		if(GameManager.Instance.GameState != GameManager.State.Pause) {
 			gassed = false;
 			Player.Instance.Ungassed();
 			BackgroundGO.SetActive(true);
@@ -75,7 +75,7 @@ public class CrazyGas : MonoBehaviour {
 
 	IEnumerator Pause_Co() {
 		
-		while(GameManager.Instance.GameState == GameManager.State.Paused) {
+		while(GameManager.Instance.GameState == GameManager.State.Pause) {
 			yield return new WaitForFixedUpdate();
 		}
 		

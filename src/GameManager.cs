@@ -22,7 +22,10 @@ public class GameManager : MonoBehaviour
 		Info,
 		Minecart,
 		Spoon,
-		Finish
+		Finish,
+		None,
+		Main,
+		Loading
 	}
 	public State GameState;
 

@@ -1552,7 +1552,7 @@ public class Player : MonoBehaviour {
             //Bounce//
 			SetBounce(1.0f);
 		}
-        else if (newState == GravityManager.State.None) {
+        else if (newState == GravityManager.State.Negative) {
             zeroGravity = false;
 
             //Bounce//
@@ -1573,8 +1573,8 @@ public class Player : MonoBehaviour {
         }
 
         //flip if reverse gravity//
-        if (state == GravityManager.State.Positive && newState == GravityManager.State.None 
-            || state == GravityManager.State.None && newState == GravityManager.State.Positive) {
+        if (state == GravityManager.State.Positive && newState == GravityManager.State.Negative 
+            || state == GravityManager.State.Negative && newState == GravityManager.State.Positive) {
             Flip();
         }
 
