@@ -1,0 +1,41 @@
+// Starts the game through the host's own scenes, each test in its own save folder, and plays
+// typed commands as a player would.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Play : IDisposable
+{
+	protected readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	protected readonly List<string> Log = new List<string>();
+
+	protected Play()
+	{
+		Debug.Logged += Log.Add;
+	}
+
+	protected void Start(string scene)
+	{
+		Program.Start(scene, SaveFolder);
+	}
+
+	// Runs typed commands, one a line.
+	protected void Do(params string[] lines)
+	{
+		foreach (string line in lines) Program.Execute(line);
+	}
+
+	protected string SaveFile { get { return Path.Combine(SaveFolder, "playerInfo.dat"); } }
+
+	public void Dispose()
+	{
+		Debug.Logged -= Log.Add;
+		Assert.Empty(Engine.Errors);
+		Engine.Reset();
+		if (Directory.Exists(SaveFolder)) Directory.Delete(SaveFolder, true);
+	}
+}
