@@ -45,8 +45,15 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
 		public static GameObject Find(string name) { return Objects.FirstOrDefault(o => o.name == name); }
 
-		// Builds a scene at once: every object of it is made before any Awake runs.
-		public static void LoadScene(string name, bool additive = false)
+		// Loads a scene at once, with the scenes that its Awake loads in turn.
+		public static void LoadScene(string name)
+		{
+			QueueLoad(name, false);
+			EndOfFrame();
+		}
+
+		// Builds a scene: every object of it is made before any Awake runs.
+		static void Build(string name, bool additive)
 		{
 			if (!Scenes.TryGetValue(name, out Action build)) { Debug.Log("Scene '" + name + "' couldn't be loaded"); return; }
 			if (!additive)
@@ -140,7 +147,7 @@ namespace UnityEngine
 					load.isDone = true;
 					load.progress = 1f;
 					loads.Remove(load);
-					LoadScene(load.scene, load.additive);
+					Build(load.scene, load.additive);
 				}
 			}
 		}
