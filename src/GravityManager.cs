@@ -14,7 +14,7 @@ public class GravityManager : MonoBehaviour
 	public Quaternion gravityDirection;
 	public Vector3 gravity;
 	
-	public float earthGravity = -9.81f; // earth's gravity
+	public float earthGravity = 9.81f; // earth's gravity
 
 	public float level;
 	public float upperLevel;
@@ -592,8 +592,8 @@ public class GravityManager : MonoBehaviour
 		
 		
 
-		// Level is a multiple of earthGravity, so -1.5 gives +14.715 along the rotated up axis, a
-		// pull down in negative state, and 1.5 gives -14.715.
+		// Level is a multiple of earthGravity, so -1.5 gives -14.715 along the rotated up axis, a
+		// pull down in negative state, and 1.5 gives +14.715.
 		gravityAmount = earthGravity * level;
 		
 		gravity = gravityDirection * (Vector3.up * gravityAmount);

@@ -227,6 +227,22 @@ public class Player : MonoBehaviour {
             || GameManager.Instance.GameState == GameManager.State.Respawn){
             return;
         }
+
+        //Keyboard: A and D walk, W or Space jump, S ducks; nothing while the HUD hides the controls//
+        bool controls = !HUDManager.Instance.hideJoystick;
+        walkingLeft = controls && Input.GetKey(KeyCode.A);
+        walkingRight = controls && Input.GetKey(KeyCode.D);
+        if (controls) {
+            if (Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.Space)) {
+                Jump();
+            }
+            if (Input.GetKey(KeyCode.S)) {
+                Duck();
+            }
+            else if (Input.GetKeyUp(KeyCode.S)) {
+                UnDuck();
+            }
+        }
         
         //Pop off corner//
         if (state == State.JumpIdle) {
@@ -1032,9 +1048,7 @@ public class Player : MonoBehaviour {
                 } else if (direction.y > .5f || direction.y < -.5f) {
                     temp = Mathf.Abs(GravityManager.Instance.gravity.x) / 20;
                 }
-                // Right movement grows by 8 times the share squared; with share 1 that adds 8 per
-                // step, with share 0.5 it adds 2, unlike the linear growth for left.
-                moveAcceleration += (int)(8f * temp * temp);
+                moveAcceleration += (int)(5f * temp);
             }
             else {
                 moveAcceleration = 100;
