@@ -215,6 +215,8 @@ public class GameManager : MonoBehaviour
 
 		// Load levels via JSON
 		LoadLevels();
+		// The level scene that loaded Main is known now, before the level's own Start reads it.
+		SetLevel();
 	}
 
 	void Start ()
