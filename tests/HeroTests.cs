@@ -70,12 +70,12 @@ public class HeroTests : Play
 		Assert.Equal(0, X, 2);
 		Assert.Equal(Player.State.Idle, Hero.state);
 
-		Do("press GameManager.ContinueButtonPressed", "key D up", "key W up", "wait 0.1", "key W down", "wait 0.1", "leave Ground", "wait 1");
+		Do("press GameManager.ContinueButtonPressed", "key D up", "key W up", "wait 0.1", "key W down", "wait 0.1", "leave Ground", "wait 1.5");
 		float height = Hero.transform.position.y;
 		Do("key W up", "key W down", "key S down", "wait 0.1");
 		Assert.Equal(Player.State.JumpIdle, Hero.state);
 		Assert.False(Hero.ducking);
-		Assert.True(Hero.transform.position.y < height + 1);
+		Assert.True(Hero.transform.position.y < height);
 	}
 
 	[Fact]
