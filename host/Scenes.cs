@@ -43,16 +43,17 @@ public static partial class Scenes
 
 	public static void MainScene()
 	{
-		MenuManager menu = Add<MenuManager>("MenuManager");
+		GameObject main = Obj("Main");
+		MenuManager menu = Add<MenuManager>("MenuManager", main);
 		Add<UIPanel>("Loading", menu.gameObject);
 		GameObject hud = Add<UIPanel>("HUD", menu.gameObject).gameObject;
 		Add<UIPanel>("Splash", menu.gameObject);
 
-		Add<LogInManager>("LogInManager");
-		Add<SocialManager>("SocialManager");
-		Add<CheatsManager>("CheatsManager");
+		Add<LogInManager>("LogInManager", main);
+		Add<SocialManager>("SocialManager", main);
+		Add<CheatsManager>("CheatsManager", main);
 
-		GameManager game = Add<GameManager>("GameManager");
+		GameManager game = Add<GameManager>("GameManager", main);
 		game.startLevel = "DEMO_A0";
 		game.levelsText = LevelsText();
 		game.levelScores = Enumerable.Repeat(0, 6).ToList();
@@ -68,7 +69,7 @@ public static partial class Scenes
 		game.unmuteButton_grp = Obj("UnmuteButton", game.MenuButton_grp, active: false);
 		game.joystickPrefs_grp = Obj("JoystickPrefs", hud, active: false);
 
-		HUDManager hudManager = Add<HUDManager>("HUDManager");
+		HUDManager hudManager = Add<HUDManager>("HUDManager", main);
 		hudManager.gameObject.AddComponent<Renderer>();
 		hudManager.HUDScaler = Obj("HUDScaler", hud);
 		hudManager.DeathTicks = Many("DeathTick", 41, hud, false).ToList();
@@ -85,7 +86,7 @@ public static partial class Scenes
 		hudManager.joystick = game.joystick;
 		hudManager.multiple01_TEX = Tex("multiple01");
 
-		Player player = Add<Player>("Player", layer: "Player");
+		Player player = Add<Player>("Player", main, layer: "Player");
 		GameObject hero = player.gameObject;
 		Body(hero);
 		player.collider = Box(Obj("Collider", hero, layer: "Player"));
@@ -127,7 +128,7 @@ public static partial class Scenes
 		player.playerPhysicsMaterial = new PhysicMaterial();
 		player.groundPhysicsMaterial = new PhysicMaterial();
 
-		GravityManager gravity = Add<GravityManager>("GravityManager");
+		GravityManager gravity = Add<GravityManager>("GravityManager", main);
 		GameObject bar = gravity.gameObject;
 		gravity.label = Add<UILabel>("GravityLabel", bar);
 		gravity.slider = Add<UIScrollBar>("GravitySlider", bar);
@@ -144,12 +145,12 @@ public static partial class Scenes
 		gravity.playerMaterial = player.playerPhysicsMaterial;
 		gravity.groundMaterial = player.groundPhysicsMaterial;
 
-		GameCamera camera = Add<GameCamera>("GameCamera", position: new Vector3(0, 0, -15));
+		GameCamera camera = Add<GameCamera>("GameCamera", main, position: new Vector3(0, 0, -15));
 		camera.tweenTime = 0.5f;
 		camera.mapPlusSign = Obj("MapPlusSign", hud);
-		Add<BGCamera>("BGCamera", position: new Vector3(0, 0, -15)).tweenTime = 0.5f;
-		Add<Light>("Background").gameObject.AddComponent<Background>().smooth = 2;
-		Add<BGballs>("BGballs");
+		Add<BGCamera>("BGCamera", main, position: new Vector3(0, 0, -15)).tweenTime = 0.5f;
+		Add<Light>("Background", main).gameObject.AddComponent<Background>().smooth = 2;
+		Add<BGballs>("BGballs", main);
 
 		HealthIcon icon = Add<Renderer>("HealthIcon", hud).gameObject.AddComponent<HealthIcon>();
 		icon.healthIdle = Tex("healthIdle");
@@ -165,10 +166,10 @@ public static partial class Scenes
 		crown.yellowCrown = Tex("yellowCrown");
 		crown.purpleCrown = Tex("purpleCrown");
 
-		ScreenFadeInOut fader = Add<GUITexture>("ScreenFader").gameObject.AddComponent<ScreenFadeInOut>();
+		ScreenFadeInOut fader = Add<GUITexture>("ScreenFader", main).gameObject.AddComponent<ScreenFadeInOut>();
 		fader.HUDFade = Add<GUITexture>("HUDFade", hud);
 
-		LoadingScreen loading = Add<LoadingScreen>("LoadingScreen");
+		LoadingScreen loading = Add<LoadingScreen>("LoadingScreen", main);
 		loading.LoadingGroup = Obj("LoadingGroup", loading.gameObject);
 		loading.Dots = Obj("Dots", loading.gameObject);
 		GameObject[] eggs = Many("LoadingEgg", 5, loading.LoadingGroup);

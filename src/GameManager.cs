@@ -196,6 +196,9 @@ public class GameManager : MonoBehaviour
 	{
 		// Set singleton reference
 		Instance = this;
+		// Main is loaded once and outlives the level scenes, which WaitLoadLevel and the stats
+		// handed on by GetLevelStats rely on.
+		DontDestroyOnLoad(transform.root.gameObject);
 
 		// Enable or disable mobile features
 		if (Application.platform == RuntimePlatform.Android
@@ -378,10 +381,6 @@ public class GameManager : MonoBehaviour
 	void StartLoadLevel (Level level)
 	{
 		loading = true;
-		// Main goes with the scene it was loaded into, so the next scene's GameManager gets this
-		// progress from the save file; a pending restart clears the slot first.
-		if (resettingLevel) ResetLevelStats();
-		Save();
 		MenuManager.Instance.SetPanel(Panel.Type.Loading);
 		StartCoroutine(WaitLoadLevel(level));
 	}
@@ -910,8 +909,8 @@ public class GameManager : MonoBehaviour
 
 	public void RestartLevelPressed ()
 	{
-		// The flag must be set before Die. It makes checkpoint lookups return 0 and makes the
-		// reload clear this level's slot.
+		// The flag must be set before Die. It makes checkpoint lookups return 0 and makes the next
+		// Reset clear this level's slot.
 		resettingLevel = true;
 
 		Unpause();

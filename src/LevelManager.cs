@@ -101,8 +101,6 @@ public class LevelManager : MonoBehaviour {
 		GravityManager.Instance.state = GravityManager.State.Negative;
 		//tell game manager we have loaded the scene and the HUD so we can carry on
 		GameManager.Instance.SetLevel();
-		// The hero and the HUD take the slot's stats that the new GameManager read from the save file.
-		GameManager.Instance.GetLevelStats(GameManager.Instance.currentLevel.number - 1);
 		GameManager.Instance.EndLoadLevel();
 		
 	}//end coroutine

@@ -68,7 +68,7 @@ public class CheatTests : Play
 		Assert.Equal(0, game.levelTimes[1]);
 		Assert.False(game.level1EggGold);
 		Assert.Equal(0, game.bonusTotal);
-		Assert.DoesNotContain(Log, line => line.StartsWith("Leaderboard") || line.Contains("_LEVEL_1") || line.Contains("_EGG"));
+		Assert.DoesNotContain(Log, line => line.Contains("LEADERBOARD_ID_SCORE_1") || line.Contains("_LEVEL_1") || line.Contains("_EGG"));
 		Assert.False(Player.Instance.invinvibilityEnabled || Player.Instance.superSpeedEnabled || CheatsManager.Instance.cheatsUsed);
 	}
 

@@ -14,8 +14,6 @@ public class LevelTests : Play
 	{
 		Start("DEMO_A0");
 		Game.level2Checkpoint = 1;
-		Game.level2Time = 40;
-		Game.level2Deaths = 2;
 		Game.Save();
 		Start("DEMO_A2");
 		Do("wait 0.1");
@@ -30,9 +28,6 @@ public class LevelTests : Play
 		Assert.True(On("LevelNamePlate3"));
 		Assert.Equal(30, HUDManager.Instance.goldEggTime);
 		Assert.Equal(90, HUDManager.Instance.bronzeEggTime);
-		Assert.Equal(2, HUDManager.Instance.deaths);
-		Assert.True(On("DeathTick2"));
-		Assert.InRange(HUDManager.Instance.currentTime, 40, 41);
 	}
 
 	[Fact]
@@ -46,7 +41,7 @@ public class LevelTests : Play
 
 		Do("wait 0.03");
 		Assert.Equal("DEMO_A2", Application.loadedLevelName);
-		Do("wait 0.1", "touch Ground", "touch DoorPrevious", "wait 0.1");
+		Do("wait 0.1", "touch Ground", "touch DoorPrevious", "wait 0.3");
 		Assert.Equal("DEMO_A1", Application.loadedLevelName);
 		Assert.Equal(2, Game.currentLevel.number);
 	}

@@ -62,6 +62,7 @@ public class MenuTests : Play
 		Assert.Equal(4, GameManager.Instance.currentLevel.number);
 		Assert.Equal(42, Player.Instance.transform.position.x, 1);
 		Assert.Equal(3, HUDManager.Instance.deaths);
+		Assert.True(Engine.Find("DeathTick3").activeSelf);
 		Assert.InRange(HUDManager.Instance.currentTime, 50, 53);
 	}
 

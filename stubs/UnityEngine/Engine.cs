@@ -58,7 +58,7 @@ namespace UnityEngine
 			if (!Scenes.TryGetValue(name, out Action build)) { Debug.Log("Scene '" + name + "' couldn't be loaded"); return; }
 			if (!additive)
 			{
-				foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+				foreach (GameObject go in objects.ToArray()) if (!go.transform.root.gameObject.persistent) DestroyNow(go);
 				Application.loadedLevelName = name;
 			}
 			Debug.Log("Loaded scene " + name + (additive ? " (additive)" : ""));

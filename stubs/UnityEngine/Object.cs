@@ -29,12 +29,19 @@ namespace UnityEngine
 		// Destroy takes effect at the end of the frame, as in Unity.
 		public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.destroyQueue.Add(obj); }
 		public static void DestroyObject(Object obj) { Destroy(obj); }
+
+		// The object's whole tree outlives the loads of other scenes.
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go != null) go.transform.root.gameObject.persistent = true;
+		}
 	}
 
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal string scene;
+		internal bool persistent;
 		bool active = true;
 		public int layer;
 		public string tag = "Untagged";
@@ -44,7 +51,6 @@ namespace UnityEngine
 		public GameObject(string name = "GameObject")
 		{
 			this.name = name;
-			scene = Engine.buildingScene ?? Application.loadedLevelName;
 			Engine.objects.Add(this);
 			transform = AddComponent<Transform>();
 		}
@@ -169,6 +175,7 @@ namespace UnityEngine
 				position = p; rotation = r;
 			}
 		}
+		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
