@@ -146,7 +146,7 @@ public class Teleporter : MonoBehaviour
     IEnumerator OnTriggerExit(Collider trigger)
     {
         string layer = LayerMask.LayerToName(trigger.gameObject.layer);
-        if (layer == "Player" && online)
+        if (layer == "Player" && !online)
         {
             yield return new WaitForSeconds(.5f);
             SetActive(true);
