@@ -161,7 +161,14 @@ namespace UnityEngine
 			}
 			foreach (Rigidbody body in Engine.Objects.ToArray().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody>()))
 				body.Integrate(dt, contacts.Where(c => !c.leaving && !c.a.isTrigger && !c.b.isTrigger)
-					.Select(c => c.a.attachedRigidbody == body ? c.normal : c.b.attachedRigidbody == body ? -c.normal : Vector3.zero));
+					.Select(c => c.a.attachedRigidbody == body && Stops(c.b, body) ? c.normal : c.b.attachedRigidbody == body && Stops(c.a, body) ? -c.normal : Vector3.zero));
+		}
+
+		// A lighter moving body gives way: it does not stop a heavier one (a minecart under the hero).
+		static bool Stops(Collider other, Rigidbody body)
+		{
+			Rigidbody r = other.attachedRigidbody;
+			return r == null || r.isKinematic || r.mass >= body.mass;
 		}
 
 		static Collision Hit(Collider self, Collider other, Vector3 normal)
