@@ -226,12 +226,14 @@ public static partial class Scenes
 		return gate;
 	}
 
-	// A pressure button: its trigger first (for `touch`), then the lock collider, off until locked.
+	// A pressure button: its trigger (for `touch NAME`), and the lock collider on a child (for `touch NAMELock`),
+	// off until locked; a kinematic body passes the lock's collisions on to the button, on the ground layer.
 	static Button PressureButton(string name, float x)
 	{
-		Button button = Piece<Button>(name, x, true);
+		Button button = Piece<Button>(name, x, true, "Ground");
 		button.button = button.GetComponent<Collider>();
-		button.buttonCollider = Build.Box(button.gameObject);
+		Build.Body(button.gameObject, true);
+		button.buttonCollider = Build.Box(Build.Obj(name + "Lock", button.gameObject, new Vector3(x, 0, 0), "Ground"));
 		button.buttonCollider.enabled = false;
 		button.animation = Build.Clips(button.gameObject, "Down", "Up");
 		GameObject block = Build.Obj(name + "Block", null, new Vector3(x, 3, 0), "Ground");
