@@ -857,7 +857,7 @@ public class Player : MonoBehaviour {
 		canJump = false;
 	}
 
-    private void Hit() {
+    private void Hit(float damage) {
         audio_hit.Play();
         if (state != State.Roll) {
 
@@ -872,7 +872,7 @@ public class Player : MonoBehaviour {
         AnimationCrossFade();
 
         //Icon// 
-        HealthIcon.Instance.IconAnim(health);
+        HealthIcon.Instance.IconAnim(health - damage);
     }
 
     //Animation Playing//
@@ -967,7 +967,7 @@ public class Player : MonoBehaviour {
         // alternates the two invincible textures each frame.
         if (!damageTaken) {
 
-            Hit();
+            Hit(damage);
 
             damageTaken = true;
 
