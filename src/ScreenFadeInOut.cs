@@ -100,6 +100,7 @@ public class ScreenFadeInOut : MonoBehaviour {
 
    public void EndScene(int loadLevel) {
 		MyGUITexture.enabled = true;
+		sceneStarting = false;
 		
 		// 0 selects the main menu, 1 the next level, anything else reloads; nextLevel is not
 		// cleared for 0, but mainMenu takes priority.
