@@ -43,6 +43,7 @@ public static partial class Scenes
 
 	public static void MainScene()
 	{
+		int first = Engine.Objects.Count();
 		MenuManager menu = Add<MenuManager>("MenuManager");
 		Add<UIPanel>("Loading", menu.gameObject);
 		GameObject hud = Add<UIPanel>("HUD", menu.gameObject).gameObject;
@@ -177,6 +178,10 @@ public static partial class Scenes
 		Info_BUTTON info = Add<Info_BUTTON>("Info_BUTTON", hud);
 		info.infoButton = Obj("InfoButton", info.gameObject, active: false);
 		info.Info_on = Sound("InfoOn", info.gameObject);
+
+		// Main stays from level to level: the slot's checkpoint, deaths, time, bonuses and a pending
+		// restart live in its managers across a level load (LevelManager loads Main only once).
+		foreach (GameObject root in Engine.Objects.Skip(first).Where(o => o.transform.parent == null).ToArray()) Object.DontDestroyOnLoad(root);
 	}
 
 	// The menu level: scores, level locks, bonuses and the warps into the levels.

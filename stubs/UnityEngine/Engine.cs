@@ -58,7 +58,7 @@ namespace UnityEngine
 			if (!Scenes.TryGetValue(name, out Action build)) { Debug.Log("Scene '" + name + "' couldn't be loaded"); return; }
 			if (!additive)
 			{
-				foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+				foreach (GameObject go in objects.ToArray()) if (!Kept(go)) DestroyNow(go);
 				Application.loadedLevelName = name;
 			}
 			Debug.Log("Loaded scene " + name + (additive ? " (additive)" : ""));
@@ -66,6 +66,13 @@ namespace UnityEngine
 			buildingScene = name;
 			try { build(); } finally { buildingScene = null; }
 			foreach (GameObject go in objects.Skip(first).ToArray()) if (go.transform.parent == null) AwakeTree(go);
+		}
+
+		static bool Kept(GameObject go)
+		{
+			Transform t = go.transform;
+			while (t.parent != null) t = t.parent;
+			return t.gameObject.keptOnLoad;
 		}
 
 		internal static AsyncOperation QueueLoad(string name, bool additive)

@@ -29,12 +29,17 @@ namespace UnityEngine
 		// Destroy takes effect at the end of the frame, as in Unity.
 		public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.destroyQueue.Add(obj); }
 		public static void DestroyObject(Object obj) { Destroy(obj); }
+
+		// A root object (or a component's root object) stays, with its children, when another scene
+		// is loaded in place of the current ones.
+		public static void DontDestroyOnLoad(Object target) { (target as GameObject ?? ((Component)target).gameObject).keptOnLoad = true; }
 	}
 
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal string scene;
+		internal bool keptOnLoad;
 		bool active = true;
 		public int layer;
 		public string tag = "Untagged";
