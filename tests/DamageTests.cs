@@ -29,11 +29,12 @@ public class DamageTests : Play
 		Assert.Equal(0.9f, Engine.Find("HealthBar").transform.localScale.z, 3);
 
 		Do("touch Lava", "wait 0.5");
-		Assert.Equal(Player.State.Death, Hero.state);
+		Assert.Equal("Death", Engine.Find("GaryRealRig").GetComponent<Animation>().playing);
 		Assert.Equal("healthDeath", Icon);
 		Do("wait 1");
 		Assert.Equal(1, Hud.deaths);
 		Assert.True(Shown("DeathTick1"));
+		Assert.InRange(Engine.Find("ScreenFader").GetComponent<GUITexture>().color.a, 0.1f, 0.97f);
 		Do("wait 3", "touch Ground", "wait 1");
 		Assert.Equal(2, Loads);
 		Assert.Equal(1f, Hero.health);
@@ -127,6 +128,7 @@ public class DamageTests : Play
 		Assert.Equal(new Vector3(342, 0.75f, 0), Hero.transform.position);
 		Assert.False(Engine.Find("KeyGate").GetComponent<KeyGate>().gateCollider.enabled);
 
+		// A restart in the first seconds after a start still fades out and reloads.
 		Do("press GameManager.RestartLevelPressed", "wait 4", "touch Ground", "wait 0.5");
 		Assert.Equal(0, Hero.i);
 		Assert.Equal(0, Game.level1Checkpoint);
@@ -215,12 +217,14 @@ public class DamageTests : Play
 		Game.level1Checkpoint = 1; Game.level1Deaths = 3; Game.level1Time = 40;
 		Game.Save();
 		Level("DEMO_A0");
-		Do("touch Warp1", "wait 4");
+		Do("touch Warp1", "wait 5.5");
 		Assert.Equal("DEMO_A1", Application.loadedLevelName);
+		Assert.Equal(1, Hero.i);
 		Assert.Equal(3, Hud.deaths);
 		Assert.True(Shown("DeathTick3") && !Shown("DeathTick4"));
 		Assert.InRange(Hud.roundedTime, 40, 44);
 		Assert.Equal(HUDManager.AwardState.Silver, Hud.awardState);
+		Assert.Equal(2 / 3f - (Hud.roundedTime - 30) / 90, Hud.awardBar.localScale.y, 2);
 
 		Do("press GameManager.RestartLevelPressed", "wait 4");
 		Assert.Equal(0, Hud.deaths);
