@@ -6,9 +6,7 @@ using Xunit;
 // Jobs 7 (damage, death, respawn), 8 (checkpoints, save file), 9 (pickups), 10 (HUD timer) and 13 (help).
 public class DamageTests : Play
 {
-	static Player Hero { get { return Player.Instance; } }
 	static HUDManager Hud { get { return HUDManager.Instance; } }
-	static GameManager Game { get { return GameManager.Instance; } }
 	static string Icon { get { return Engine.Find("HealthIcon").GetComponent<Renderer>().material.mainTexture.name; } }
 	static bool Shown(string name) { GameObject go = Engine.Find(name); return go != null && go.activeInHierarchy; }
 	int Loads { get { return Log.Count(l => l == "Loaded scene DEMO_A1"); } }

@@ -4,7 +4,6 @@ using Xunit;
 // Jobs 4, 5 and 6: the hero's controls, gravity and the cameras.
 public class HeroTests : Play
 {
-	static Player Hero { get { return Player.Instance; } }
 	static GravityManager Gravity { get { return GravityManager.Instance; } }
 	static GameCamera Camera { get { return GameCamera.Instance; } }
 	static float X { get { return Hero.transform.position.x; } }

@@ -5,7 +5,6 @@ using Xunit;
 // Job 2, level loading; job 11, the finish and the doors; job 12, the pause menu.
 public class LevelTests : Play
 {
-	GameManager Game { get { return GameManager.Instance; } }
 	static bool On(string name) { return Engine.Find(name).activeSelf; }
 	static string Text(string name) { return Engine.Find(name).GetComponent<TextMesh>().text; }
 

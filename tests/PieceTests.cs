@@ -6,7 +6,6 @@ using Xunit;
 public class PieceTests : Play
 {
 	static T Get<T>(string name) { return Engine.Find(name).GetComponentInChildren<T>(); }
-	static Player Hero { get { return Player.Instance; } }
 	static Vector3 Speed(string name) { return Get<Rigidbody>(name).velocity; }
 
 	// Job 14

@@ -30,6 +30,8 @@ public abstract class Play : IDisposable
 	}
 
 	protected string SaveFile { get { return Path.Combine(SaveFolder, "playerInfo.dat"); } }
+	protected static Player Hero { get { return Player.Instance; } }
+	protected static GameManager Game { get { return GameManager.Instance; } }
 
 	public void Dispose()
 	{
