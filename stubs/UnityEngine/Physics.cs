@@ -135,8 +135,6 @@ namespace UnityEngine
 			if (c != null) c.leaving = true;
 		}
 
-		public static bool Touching(Collider a, Collider b) { Contact c = Find(a, b); return c != null && !c.leaving; }
-
 		static bool Live(Collider c) { return c && c.enabled && c.gameObject.activeInHierarchy; }
 
 		internal static void Step(float dt)
