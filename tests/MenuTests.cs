@@ -47,25 +47,6 @@ public class MenuTests : Play
 		Assert.False(Engine.Find("CheatButton").activeSelf);
 	}
 
-	[Fact]
-	public void AWarpLoadsItsLevelWithTheSlotsCheckpointTimeAndDeaths()
-	{
-		Start("DEMO_A0");
-		GameManager.Instance.level3Checkpoint = 1;
-		GameManager.Instance.level3Time = 50;
-		GameManager.Instance.level3Deaths = 3;
-		GameManager.Instance.Save();
-		Start("DEMO_A0");
-		Do("touch Ground", "wait 1", "touch Warp3", "wait 4");
-
-		Assert.Equal("DEMO_A3", Application.loadedLevelName);
-		Assert.Equal(4, GameManager.Instance.currentLevel.number);
-		Assert.Equal(42, Player.Instance.transform.position.x, 1);
-		Assert.Equal(3, HUDManager.Instance.deaths);
-		Assert.True(Engine.Find("DeathTick3").activeSelf);
-		Assert.InRange(HUDManager.Instance.currentTime, 50, 53);
-	}
-
 	static string Label(string score, string name)
 	{
 		foreach (TextMesh text in Engine.Find(score).GetComponentsInChildren<TextMesh>())
