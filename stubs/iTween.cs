@@ -18,7 +18,7 @@ public class iTween : MonoBehaviour
 	Kind kind;
 	Hashtable args;
 	bool local, started, stopped;
-	float time, delay, elapsed;
+	float time, elapsed;
 	EaseType ease;
 	Vector3 from, to;
 
@@ -52,18 +52,17 @@ public class iTween : MonoBehaviour
 		Hashtable a = Clean(args);
 		iTween[] slots = running.GetValue(go, _ => new iTween[3]);
 		if (slots[(int)kind] != null) slots[(int)kind].Stop();
-		float time = Float(a, "time", 1f), delay = Float(a, "delay", 0f);
+		float time = Float(a, "time", 1f);
 		bool local = Bool(a, "islocal");
-		if (time <= 0f && delay <= 0f) { Set(go.transform, kind, local, Target(a, kind, Get(go.transform, kind, local))); return; }
+		if (time <= 0f) { Set(go.transform, kind, local, Target(a, kind, Get(go.transform, kind, local))); return; }
 		iTween tw = go.AddComponent<iTween>();
-		tw.owner = go; tw.kind = kind; tw.args = a; tw.time = time; tw.delay = delay; tw.local = local; tw.ease = Ease(a);
+		tw.owner = go; tw.kind = kind; tw.args = a; tw.time = time; tw.local = local; tw.ease = Ease(a);
 		slots[(int)kind] = tw;
 	}
 
 	void Update()
 	{
 		if (stopped) return;
-		if (delay > 0f) { delay -= Time.deltaTime; if (delay > 0f) return; }
 		Transform t = owner.transform;
 		// Like iTween's Start, the start and target values are read when the tween begins running.
 		if (!started) { started = true; from = Get(t, kind, local); to = Target(args, kind, from); }
@@ -85,8 +84,6 @@ public class iTween : MonoBehaviour
 		object v = a[valueKey[(int)kind]];
 		Vector3 to = cur;
 		if (v is Vector3) to = (Vector3)v;
-		else if (v is Quaternion) to = ((Quaternion)v).eulerAngles;
-		else if (v is Transform) to = Get((Transform)v, kind, false);
 		else
 		{
 			if (a.Contains("x")) to.x = Float(a, "x", 0f);
