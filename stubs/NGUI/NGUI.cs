@@ -48,19 +48,17 @@ public class EventDelegate
 	public MonoBehaviour target;
 	public string methodName;
 
-	public EventDelegate() {}
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
+	// The method is found as the engine finds a message's, along the base classes.
 	public bool Execute()
 	{
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
-		MethodInfo m = null;
-		for (Type t = target.GetType(); t != null && m == null; t = t.BaseType)
-			m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-		if (m == null) { Debug.Log("EventDelegate: could not find method '" + methodName + "' on " + target.GetType()); return false; }
-		try { m.Invoke(target, null); }
-		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-		return true;
+		bool found;
+		try { Engine.Call(target, methodName, null, out found); }
+		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+		if (!found) Debug.Log("EventDelegate: could not find method '" + methodName + "' on " + target.GetType());
+		return found;
 	}
 
 	public static void Execute(List<EventDelegate> list)
