@@ -19,7 +19,7 @@ public static partial class Scenes
 		level.LevelMusic = Build.Sound("LevelMusic", level.gameObject);
 		level.Background_grp = Build.Obj("Background_grp", level.gameObject);
 		level.goldTime = 30; level.silverTime = 60; level.bronzeTime = 90;
-		level.levelHasKey = true;
+		level.levelHasKey = area == 3;
 
 		// Spawn points: the spawn, two checkpoints, and last an A4 checkpoint that kills on purpose.
 		SpawnMaster spawns = Build.Add<SpawnMaster>("SpawnMaster");
@@ -27,22 +27,25 @@ public static partial class Scenes
 			spawns.SpawnPoints.Add(Checkpoint("CheckPoint" + spawns.SpawnPoints.Count, spawns.gameObject, new Vector3(x, 0, 0), x == 0));
 		spawns.SpawnPoints[3].A4 = true;
 
-		// Key box (KeyBox.Start puts it 5 right and 1 up of the saved checkpoint), box teleporters, key gate 1.
-		KeyBox key = Build.Add<KeyBox>("KeyBox", null, new Vector3(5, 1, 0), "Box", "KeyBox");
-		key.keyBoxCollider = Build.Box(key.gameObject);
-		key.keyBoxCollider.material = key.KeyBoxMaterial = new PhysicMaterial();
-		Build.Body(key.gameObject);
-		key.maxVelocity = new Vector3(8, 12, 0);
-		key.hit = Audio(key, "Hit");
-		level.keyBox = key;
-		Teleporter_BOX boxSender = BoxPorter("TeleporterBoxSender", 15, true), boxReceiver = BoxPorter("TeleporterBoxReceiver", 25, false);
-		boxSender.receiver = boxReceiver; boxReceiver.receiver = boxSender;
-		KeyGate keyGate = Build.Add<KeyGate>("KeyGate", null, new Vector3(35, 0, 0), "Ground");
-		keyGate.gateTrigger = Build.Box(keyGate.gameObject, true);
-		keyGate.gateCollider = Build.Box(keyGate.gameObject);
-		keyGate.animation = Build.Clips(keyGate.gameObject, "Action", "End");
-		keyGate.gateNumber = 1;
-		keyGate.gateOpen = Audio(keyGate, "Open");
+		// Key box (KeyBox.Start puts it 5 right and 1 up of DEMO_A3's saved checkpoint), box teleporters, key gate 1.
+		if (area == 3)
+		{
+			KeyBox key = Build.Add<KeyBox>("KeyBox", null, new Vector3(5, 1, 0), "Box", "KeyBox");
+			key.keyBoxCollider = Build.Box(key.gameObject);
+			key.keyBoxCollider.material = key.KeyBoxMaterial = new PhysicMaterial();
+			Build.Body(key.gameObject);
+			key.maxVelocity = new Vector3(8, 12, 0);
+			key.hit = Audio(key, "Hit");
+			level.keyBox = key;
+			Teleporter_BOX boxSender = BoxPorter("TeleporterBoxSender", 15, true), boxReceiver = BoxPorter("TeleporterBoxReceiver", 25, false);
+			boxSender.receiver = boxReceiver; boxReceiver.receiver = boxSender;
+			KeyGate keyGate = Build.Add<KeyGate>("KeyGate", null, new Vector3(35, 0, 0), "Ground");
+			keyGate.gateTrigger = Build.Box(keyGate.gameObject, true);
+			keyGate.gateCollider = Build.Box(keyGate.gameObject);
+			keyGate.animation = Build.Clips(keyGate.gameObject, "Action", "End");
+			keyGate.gateNumber = 1;
+			keyGate.gateOpen = Audio(keyGate, "Open");
+		}
 
 		// Hazards.
 		Piece<Spikes>("Spikes", 50, false, "Spikes");
@@ -79,18 +82,9 @@ public static partial class Scenes
 		toggle.switchOn = Audio(toggle, "On"); toggle.switchOff = Audio(toggle, "Off");
 		toggle.timer = Audio(toggle, "Timer"); toggle.timerEnd = Audio(toggle, "TimerEnd");
 
-		// A Positive colour panel opens its gate while gravity is positive.
-		Gate panelGate = GatePiece("PanelGate", 145);
-		ColourPanel panel = Build.Add<ColourPanel>("ColourPanel", null, new Vector3(140, 2, 0));
-		panel.type = ColourPanel.Type.Positive;
-		panel.onMessage = Send(panel, "On", new EventDelegate(panelGate, "Open"));
-		panel.offMessage = Send(panel, "Off", new EventDelegate(panelGate, "Close"));
-		panel.bright = Build.Tex("PanelBright"); panel.dim = Build.Tex("PanelDim");
-		Renderer[] lights = new[] { "BG", "OR", "GYO", "R", "O" }.Select(n => Build.Add<Renderer>("ColourPanel" + n, panel.gameObject)).ToArray();
-		foreach (Renderer light in lights) light.material.mainTexture = panel.dim;
-		panel.BG = lights[0]; panel.OR = lights[1]; panel.GYO = lights[2]; panel.R = lights[3]; panel.O = lights[4];
-		panel.colourPanelTypes = System.Enum.GetValues(typeof(ColourPanel.Type)).Cast<ColourPanel.Type>().Select(t => new ColourPanel.ColourPanelType
-			{ type = t, panelObject = Build.Obj("ColourPanel" + t, panel.gameObject, active: t == panel.type) }).ToList();
+		// A Positive colour panel opens its gate while gravity is positive, a Red band panel while it is below -1.72.
+		Panel("ColourPanel", 140, ColourPanel.Type.Positive, "PanelGate");
+		Panel("BandPanel", 146, ColourPanel.Type.Red, "BandGate");
 
 		// Pressure buttons: pressing one turns its block and releases (Off) its partner, which it locks while held.
 		Button button1 = PressureButton("Button1", 150), button2 = PressureButton("Button2", 155);
@@ -121,10 +115,11 @@ public static partial class Scenes
 		gas.audio_gasOn = Audio(gas, "On");
 		gas.BackgroundGO = level.Background_grp;
 
-		// Hero teleporters (one way; no zero gravity after going through).
+		// Hero teleporters (the receiver works once the hero has left it): no zero gravity after the
+		// sender, no positive gravity after the receiver.
 		Teleporter sender = Porter("TeleporterSender", 210, true), receiver = Porter("TeleporterReceiver", 220, false);
 		sender.receiver = receiver; receiver.receiver = sender;
-		sender.yellow = false;
+		sender.yellow = false; receiver.blue = false;
 
 		// Minecarts on a deadly track: two carts, so a ridden one can hit the other.
 		Piece<MinecartTrack>("MinecartTrack", 240, false, "MinecartTrack").GetComponent<BoxCollider>().size = new Vector3(20, 0.2f, 1);
@@ -160,10 +155,7 @@ public static partial class Scenes
 		}
 
 		// Help zone and camera depth shift zone.
-		InfoPage info = Piece<InfoPage>("InfoPage", 310, true);
-		info.questionMark = Build.Obj("InfoQuestionMark", info.gameObject, new Vector3(310, 2, 0), active: false);
-		info.infoScreen = Build.Obj("InfoScreen", info.gameObject, new Vector3(310, 0.3f, 0), active: false);
-		info.showAutomatically = true;
+		HelpZone(310);
 		CameraShift shift = Piece<CameraShift>("CameraShift", 320, true);
 		shift.cameraZ = -25; shift.time = 2;
 
@@ -205,6 +197,31 @@ public static partial class Scenes
 		message.messageName = name;
 		message.list.AddRange(calls);
 		return message;
+	}
+
+	// A help zone: the question mark, and the page that opens by itself on a first play.
+	static void HelpZone(float x)
+	{
+		InfoPage info = Piece<InfoPage>("InfoPage", x, true);
+		info.questionMark = Build.Obj("InfoQuestionMark", info.gameObject, new Vector3(x, 2, 0), active: false);
+		info.infoScreen = Build.Obj("InfoScreen", info.gameObject, new Vector3(x, 0.3f, 0), active: false);
+		info.showAutomatically = true;
+	}
+
+	// A colour panel of a type, lighting its lights and opening its own gate, 5 to its right.
+	static void Panel(string name, float x, ColourPanel.Type type, string gateName)
+	{
+		Gate gate = GatePiece(gateName, x + 5);
+		ColourPanel panel = Build.Add<ColourPanel>(name, null, new Vector3(x, 2, 0));
+		panel.type = type;
+		panel.onMessage = Send(panel, "On", new EventDelegate(gate, "Open"));
+		panel.offMessage = Send(panel, "Off", new EventDelegate(gate, "Close"));
+		panel.bright = Build.Tex("PanelBright"); panel.dim = Build.Tex("PanelDim");
+		Renderer[] lights = new[] { "BG", "OR", "GYO", "R", "O" }.Select(n => Build.Add<Renderer>(name + n, panel.gameObject)).ToArray();
+		foreach (Renderer light in lights) light.material.mainTexture = panel.dim;
+		panel.BG = lights[0]; panel.OR = lights[1]; panel.GYO = lights[2]; panel.R = lights[3]; panel.O = lights[4];
+		panel.colourPanelTypes = System.Enum.GetValues(typeof(ColourPanel.Type)).Cast<ColourPanel.Type>().Select(t => new ColourPanel.ColourPanelType
+			{ type = t, panelObject = Build.Obj(name + t, panel.gameObject, active: t == type) }).ToList();
 	}
 
 	static void Roach(Cockroach roach)

@@ -1,10 +1,12 @@
 // The start: a console program that does the engine's part. It registers the scenes, runs frames
 // at 30 per second of game time and passes the user's commands on to the game, one a line.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -43,16 +45,16 @@ public static class Program
 				case "key": Input.SetKey(Key(words[1]), words[2] == "down"); break;
 				case "tilt": Input.acceleration = new Vector3(Number(words[1]), 0, 0); break;
 				case "press": Press(words[1], words.Length > 2 ? words[2] : null); break;
-				case "slide": Engine.Objects.Select(o => o.GetComponent<UIScrollBar>()).First(s => s != null).value = Number(words[1]); break;
+				case "slide": Slide(Number(words[1])); break;
 				case "touch": Contact(words, true); break;
 				case "leave": Contact(words, false); break;
 				case "wait": Engine.Run(Number(words[1])); break;
-				case "show": Console.WriteLine(Status()); break;
+				case "show": Console.WriteLine(words.Length > 1 ? Describe(words[1]) : Status()); break;
 				case "quit": Engine.QuitRequested = true; break;
 				default: Console.WriteLine("Unknown command: " + words[0]); break;
 			}
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidOperationException)
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidOperationException || e is InvalidCastException)
 		{
 			Console.WriteLine("Cannot do '" + line.Trim() + "': " + e.Message);
 		}
@@ -75,12 +77,27 @@ public static class Program
 		return Engine.Find(name) ?? throw new ArgumentException("no object named " + name);
 	}
 
-	// A UI button: calls the public method on the object that holds it.
+	// A UI button: calls the public method on the object that holds it, once its button is shown.
 	static void Press(string target, string arg)
 	{
 		string[] parts = target.Split('.');
 		object value = arg == null ? null : int.TryParse(arg, out int i) ? i : float.TryParse(arg, NumberStyles.Float, Invariant, out float f) ? f : (object)arg;
-		Named(parts[0]).SendMessage(parts[1], value);
+		GameObject go = Named(parts[0]);
+		if (Scenes.Buttons.TryGetValue(target, out GameObject button)) Shown(button);
+		go.SendMessage(parts[1], value);
+	}
+
+	static void Slide(float value)
+	{
+		UIScrollBar slider = Engine.Objects.Select(o => o.GetComponent<UIScrollBar>()).First(s => s != null);
+		Shown(slider.gameObject);
+		slider.value = value;
+	}
+
+	// In the game a hidden button cannot be pressed.
+	static void Shown(GameObject button)
+	{
+		if (!button || !button.activeInHierarchy) throw new InvalidOperationException(button.name + " is not shown");
 	}
 
 	static Collider ColliderOf(string name)
@@ -98,6 +115,39 @@ public static class Program
 		Collider second = ColliderOf(names[names.Length - 1]);
 		if (!touch) Physics.Leave(first, second);
 		else Physics.Touch(first, second, normal.Length == 2 ? new Vector3(normal[0], normal[1], 0) : Vector3.up);
+	}
+
+	static string Quoted(string text) { return "text=\"" + text + "\""; }
+	static string Painted(Color c) { return string.Format(Invariant, "color=({0:0.00}, {1:0.00}, {2:0.00}, {3:0.00})", c.r, c.g, c.b, c.a); }
+
+	// show NAME: one object as the screen shows it, from the values that the scripts set.
+	static string Describe(string name)
+	{
+		GameObject go = Named(name);
+		// A crate's holder (named for `touch`, as Box.SetType renames the box) shows its box.
+		Box box = go.GetComponents<Component>().Length == 1 ? go.GetComponentInChildren<Box>() : null;
+		if (box != null) go = box.gameObject;
+		List<string> parts = new List<string> { name, "shown=" + (go.activeInHierarchy ? "true" : "false"),
+			"position=" + go.transform.position, "rotation=" + go.transform.eulerAngles, "scale=" + go.transform.localScale };
+		foreach (Component c in go.GetComponents<Component>())
+			switch (c)
+			{
+				case TextMesh t: parts.Add(Quoted(t.text)); break;
+				case UILabel l: parts.Add(Quoted(l.text)); break;
+				case Text t: parts.Add(Quoted(t.text)); break;
+				case Light l: parts.Add(Painted(l.color)); break;
+				case Image i: parts.Add(Painted(i.color)); break;
+				case GUITexture g: parts.Add(Painted(g.color)); break;
+				case Renderer r:
+					parts.Add(Painted(r.material.color));
+					if (r.material.mainTexture != null) parts.Add("texture=" + r.material.mainTexture.name);
+					break;
+				case UIProgressBar p: parts.Add(string.Format(Invariant, "value={0:0.00}", p.value)); break;
+				case Collider k: parts.Add("collider=" + (k.enabled ? "on" : "off")); break;
+				case Animation a when a.playing != null: parts.Add("clip=" + a.playing); break;
+				case AudioSource s when s.isPlaying: parts.Add("sound=on"); break;
+			}
+		return string.Join(" ", parts);
 	}
 
 	public static string Status()

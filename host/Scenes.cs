@@ -17,6 +17,15 @@ public static partial class Scenes
 			Engine.Scenes[level.name] = level.number == 1 ? MenuScene : (System.Action)LevelScene;
 	}
 
+	// Which object holds the button that calls each method, as a scene's click wiring says; `press`
+	// refuses such a method while that object is not shown.
+	public static readonly Dictionary<string, GameObject> Buttons = new Dictionary<string, GameObject>();
+
+	static void Button(GameObject holder, params string[] presses)
+	{
+		foreach (string press in presses) Buttons[press] = holder;
+	}
+
 	static TextAsset LevelsText()
 	{
 		return new TextAsset(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "JSON", "Levels.json")));
@@ -39,6 +48,10 @@ public static partial class Scenes
 		splash.overwrite_grp = Obj("Overwrite", ui, active: false);
 		splash.LevelMusic = Sound("LevelMusic", ui);
 		splash.IntroStoryMusic = Sound("IntroStoryMusic", ui);
+		Button(splash.playButton, "SplashScreen.NewGamePressed");
+		Button(splash.loadGameButton, "SplashScreen.LoadGamePressed");
+		Button(splash.skipButtonGRP, "SplashScreen.SkipButtonPressed");
+		Button(splash.overwrite_grp, "SplashScreen.YesPressed", "SplashScreen.NoPressed");
 	}
 
 	public static void MainScene()
@@ -68,6 +81,20 @@ public static partial class Scenes
 		game.muteButton_grp = Obj("MuteButton", game.MenuButton_grp);
 		game.unmuteButton_grp = Obj("UnmuteButton", game.MenuButton_grp, active: false);
 		game.joystickPrefs_grp = Obj("JoystickPrefs", hud, active: false);
+		Button(Obj("MenuButton", hud), "GameManager.MenuButtonPressed");
+		Button(game.MenuButton_grp, "GameManager.ContinueButtonPressed", "GameManager.ControlsButtonPressed", "GameManager.RestartLevelPressed",
+			"GameManager.LevelSelectButtonPressed", "GameManager.QuitButtonPressed", "GameManager.LeaderboardsButtonPressed",
+			"GameManager.AchievementsButtonPressed", "GameManager.JoystickPrefsButtonPressed");
+		Button(game.muteButton_grp, "GameManager.MuteButtonPressed");
+		Button(game.unmuteButton_grp, "GameManager.UnmuteButtonPressed");
+		Button(game.controlsScreen, "GameManager.CloseControls");
+		Button(game.cheatButton, "GameManager.CheatButtonPressed");
+		Button(game.cheatScreen_grp, "GameManager.CheatBackButtonPressed", "CheatsManager.ToggleInvincibility",
+			"CheatsManager.TogglePurpleGas", "CheatsManager.ToggleSuperSpeed", "CheatsManager.ToggleFreePlay");
+		Button(game.bonusButton, "GameManager.BonusButtonPressed");
+		Button(game.bonusScreen, "GameManager.CloseBonusScreen");
+		Button(game.joystickPrefs_grp, "GameManager.JoystickPrefsBackButtonPressed", "GameManager.UpdateJoystickHorizontal",
+			"GameManager.UpdateJoystickVertical", "GameManager.UpdateJoystickScale");
 
 		HUDManager hudManager = Add<HUDManager>("HUDManager", main);
 		hudManager.gameObject.AddComponent<Renderer>();
@@ -138,6 +165,9 @@ public static partial class Scenes
 		gravity.zeroButton = Clips("ZeroButton", bar, "Action", "Cancel");
 		gravity.negativeButton = Clips("NegativeButton", bar, "Action", "Cancel");
 		gravity.sliderParts = Clips("SliderParts", bar, "Action");
+		Button(gravity.positiveButton.gameObject, "GravityManager.PressPositiveGravityButton");
+		Button(gravity.zeroButton.gameObject, "GravityManager.PressZeroGravityButton");
+		Button(gravity.negativeButton.gameObject, "GravityManager.PressNegativeGravityButton");
 		gravity.gravityRotate = Sound("GravityRotate", bar);
 		gravity.gravityRotateReverse = Sound("GravityRotateReverse", bar);
 		gravity.rotationGuide = Obj("RotationGuide", bar, active: false);
@@ -148,6 +178,8 @@ public static partial class Scenes
 		GameCamera camera = Add<GameCamera>("GameCamera", main, position: new Vector3(0, 0, -15));
 		camera.tweenTime = 0.5f;
 		camera.mapPlusSign = Obj("MapPlusSign", hud);
+		Button(Obj("MapButton", hud), "GameCamera.MapButtonPressed");
+		Button(Obj("CloseUpButton", hud), "GameCamera.ToggleCloseUp");
 		Add<BGCamera>("BGCamera", main, position: new Vector3(0, 0, -15)).tweenTime = 0.5f;
 		Add<Light>("Background", main).gameObject.AddComponent<Background>().smooth = 2;
 		Add<BGballs>("BGballs", main);
@@ -178,6 +210,7 @@ public static partial class Scenes
 		Info_BUTTON info = Add<Info_BUTTON>("Info_BUTTON", hud);
 		info.infoButton = Obj("InfoButton", info.gameObject, active: false);
 		info.Info_on = Sound("InfoOn", info.gameObject);
+		Button(info.infoButton, "Info_BUTTON.helpActive");
 	}
 
 	// The menu level: scores, level locks, bonuses and the warps into the levels.
@@ -190,6 +223,7 @@ public static partial class Scenes
 
 		SpawnMaster spawns = Add<SpawnMaster>("SpawnMaster");
 		spawns.SpawnPoints.Add(Checkpoint("Spawn", spawns.gameObject, Vector3.zero, true));
+		HelpZone(0);
 
 		for (int i = 0; i <= 4; i++)
 		{
