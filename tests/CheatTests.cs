@@ -49,8 +49,8 @@ public class CheatTests : Play
 	[Fact]
 	public void ACheatedFinishSavesNothingAndReportsNothing()
 	{
-		Start("DEMO_A1");
-		Do("wait 0.1", "touch Ground", "wait 1");
+		StartWithEveryBonus();
+		Do("wait 1");
 		Do(AllCheats);
 		Assert.True(GameManager.Instance.cheatsUsed_Level1);
 		Do("touch Spikes", "wait 1", "leave Spikes");
@@ -67,7 +67,7 @@ public class CheatTests : Play
 		Assert.Equal(0, game.levelScores[1]);
 		Assert.Equal(0, game.levelTimes[1]);
 		Assert.False(game.level1EggGold);
-		Assert.Equal(0, game.bonusTotal);
+		Assert.Equal(12, game.bonusTotal);
 		Assert.DoesNotContain(Log, line => line.Contains("LEADERBOARD_ID_SCORE_1") || line.Contains("_LEVEL_1") || line.Contains("_EGG"));
 		Assert.False(Player.Instance.invinvibilityEnabled || Player.Instance.superSpeedEnabled || CheatsManager.Instance.cheatsUsed);
 	}
@@ -77,17 +77,18 @@ public class CheatTests : Play
 	[Fact]
 	public void TogglingOffKeepsTheLevelCheatedAndARestartClearsIt()
 	{
-		Start("DEMO_A1");
-		Do("wait 0.1", "touch Ground", "wait 3");
+		StartWithEveryBonus();
+		Do("wait 3");
 		Do(AllCheats);
-		Do("press CheatsManager.ToggleInvincibility", "press CheatsManager.ToggleFreePlay");
+		Do("press GameManager.MenuButtonPressed", "press GameManager.CheatButtonPressed", "press CheatsManager.ToggleInvincibility",
+			"press CheatsManager.ToggleFreePlay", "press GameManager.CheatBackButtonPressed");
 		GravityManager gravity = GravityManager.Instance;
 		Assert.False(Player.Instance.invinvibilityEnabled || gravity.freePlayEnabled);
 		Assert.True(CheatsManager.Instance.cheatsUsed && GameManager.Instance.cheatsUsed_Level1);
 		Assert.Equal(1, gravity.currentArea);
 		Assert.False(gravity.canRotate || gravity.zeroButton.gameObject.activeSelf || gravity.positiveButton.gameObject.activeSelf);
 
-		Do("press GameManager.MenuButtonPressed", "press GameManager.RestartLevelPressed", "wait 8");
+		Do("press GameManager.RestartLevelPressed", "wait 8");
 		Assert.False(Player.Instance.purpleGasEnabled || Player.Instance.superSpeedEnabled || Player.Instance.gassed);
 		Assert.False(CheatsManager.Instance.cheatsUsed || GameManager.Instance.cheatsUsed_Level1);
 		Assert.True(Engine.Find("Background_grp").activeSelf);
@@ -98,8 +99,8 @@ public class CheatTests : Play
 	[Fact]
 	public void TheMenuTurnsCheatsOffAndTheWarpReadsTheSlotsFlagBack()
 	{
-		Start("DEMO_A1");
-		Do("wait 0.1", "touch Ground", "wait 7");
+		StartWithEveryBonus();
+		Do("wait 7");
 		Do(AllCheats);
 		Do("touch CheckPoint1", "wait 0.5", "press GameManager.MenuButtonPressed", "press GameManager.LevelSelectButtonPressed", "wait 0.1");
 		Assert.False(CheatsManager.Instance.cheatsUsed || Player.Instance.purpleGasEnabled || GravityManager.Instance.freePlayEnabled);
@@ -132,7 +133,7 @@ public class CheatTests : Play
 		Assert.Contains("Leaderboard YOUR_LEADERBOARD_ID_TIME_1: " + (int)(time * 1000), Log);
 
 		Log.Clear();
-		Do("press GameManager.LeaderboardsButtonPressed", "press GameManager.AchievementsButtonPressed");
+		Do("press GameManager.MenuButtonPressed", "press GameManager.LeaderboardsButtonPressed", "press GameManager.AchievementsButtonPressed");
 		Assert.Contains("Leaderboard YOUR_LEADERBOARD_ID_SCORE_1: " + score, Log);
 		Assert.Contains("Achievement YOUR_ACHIEVEMENT_ID_LEVEL_1: 100", Log);
 	}
@@ -157,9 +158,9 @@ public class CheatTests : Play
 		Assert.Equal(new[] { "Achievement TEST_STEPS: 1", "Achievement TEST_STEPS: 2" }, Log.Where(l => l.Contains("TEST_STEPS")));
 
 		Log.Clear();
-		Do("press CheatsManager.ToggleSuperSpeed");
+		CheatsManager.Instance.ToggleSuperSpeed();
 		Report(social);
-		Do("press CheatsManager.ToggleSuperSpeed");
+		CheatsManager.Instance.ToggleSuperSpeed();
 		Report(social);
 		Assert.Empty(Log);
 

@@ -91,7 +91,7 @@ public class DamageTests : Play
 	}
 
 	[Fact]
-	public void ACheckpointSavesTheSlotAndTheHeroRespawnsThereWithTheGateOpen()
+	public void ACheckpointSavesTheSlotAndTheHeroRespawnsThere()
 	{
 		Level();
 		Do("wait 7", "touch CheckPoint1", "wait 0.2");
@@ -104,7 +104,6 @@ public class DamageTests : Play
 		Assert.Equal(new Vector3(42, 0.75f, 0), Hero.transform.position);
 		Assert.Equal("Respawn", Engine.Find("GaryRealRig").GetComponent<Animation>().playing);
 		Assert.Equal("respawn", Engine.Find("CheckPoint1").GetComponent<Animation>().playing);
-		Assert.False(Engine.Find("KeyGate").GetComponent<KeyGate>().gateCollider.enabled);
 		Do("wait 7");
 		Assert.Null(Engine.Find("CheckPoint1").GetComponent<Collider>());
 		Assert.NotNull(Engine.Find("CheckPoint2").GetComponent<Collider>());
@@ -124,15 +123,13 @@ public class DamageTests : Play
 		Do("wait 1");
 		Assert.Equal(3, Hero.i);
 		Assert.Equal(new Vector3(342, 0.75f, 0), Hero.transform.position);
-		Assert.False(Engine.Find("KeyGate").GetComponent<KeyGate>().gateCollider.enabled);
 
 		// A restart in the first seconds after a start still fades out and reloads.
-		Do("press GameManager.RestartLevelPressed", "wait 4", "touch Ground", "wait 0.5");
+		Do("press GameManager.MenuButtonPressed", "press GameManager.RestartLevelPressed", "wait 4", "touch Ground", "wait 0.5");
 		Assert.Equal(0, Hero.i);
 		Assert.Equal(0, Game.level1Checkpoint);
 		Assert.Equal(0, Hud.deaths);
 		Assert.InRange(Hero.transform.position.x, -1, 1);
-		Assert.True(Engine.Find("KeyGate").GetComponent<KeyGate>().gateCollider.enabled);
 	}
 
 	[Fact]
@@ -181,7 +178,7 @@ public class DamageTests : Play
 		Assert.True(Shown("BonusCoin1"));
 		Assert.Equal(1, Hud.bonusCount);
 
-		Do("press GameManager.RestartLevelPressed", "wait 4");
+		Do("press GameManager.MenuButtonPressed", "press GameManager.RestartLevelPressed", "wait 4");
 		Assert.NotNull(Engine.Find("Bonus1"));
 		Assert.False(Shown("BonusCoin1"));
 		Assert.Equal(0, Hud.bonusCount);
@@ -224,7 +221,7 @@ public class DamageTests : Play
 		Assert.Equal(HUDManager.AwardState.Silver, Hud.awardState);
 		Assert.Equal(2 / 3f - (Hud.roundedTime - 30) / 90, Hud.awardBar.localScale.y, 2);
 
-		Do("press GameManager.RestartLevelPressed", "wait 4");
+		Do("press GameManager.MenuButtonPressed", "press GameManager.RestartLevelPressed", "wait 4");
 		Assert.Equal(0, Hud.deaths);
 		Assert.False(Shown("DeathTick1"));
 		Assert.InRange(Hud.roundedTime, 0, 1);
@@ -232,10 +229,10 @@ public class DamageTests : Play
 	}
 
 	[Fact]
-	public void OnAFirstPlayHelpOpensByItselfAndHoldsTheHeroUntilTheButtonClosesIt()
+	public void AfterNewGameHelpOpensByItselfAndHoldsTheHeroUntilTheButtonClosesIt()
 	{
-		Level();
-		Do("touch InfoPage", "wait 0.3");
+		Start("Splash");
+		Do("wait 10", "press SplashScreen.NewGamePressed", "wait 5", "press SplashScreen.SkipButtonPressed", "wait 3", "touch Ground", "touch InfoPage", "wait 0.3");
 		Assert.True(Shown("InfoScreen") && Shown("InfoButton"));
 		Assert.Equal(GameManager.State.Info, Game.GameState);
 		Assert.True(Hero.GetComponent<Rigidbody>().isKinematic);

@@ -203,8 +203,9 @@ public class HeroTests : Play
 	[Fact]
 	public void FreePlayOpensEveryButtonAndRotation()
 	{
-		Level("DEMO_A1");
-		Do("press CheatsManager.ToggleFreePlay", "tilt 0.5", "wait 0.5");
+		StartWithEveryBonus();
+		Do("wait 1", "press GameManager.MenuButtonPressed", "press GameManager.CheatButtonPressed", "press CheatsManager.ToggleFreePlay",
+			"press GameManager.CheatBackButtonPressed", "press GameManager.ContinueButtonPressed", "tilt 0.5", "wait 0.5");
 		Assert.Equal(14.715f, Gravity.gravity.x, 3);
 		Assert.True(Gravity.positiveButton.gameObject.activeSelf);
 		Do("press GravityManager.PressZeroGravityButton");

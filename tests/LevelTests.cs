@@ -121,8 +121,9 @@ public class LevelTests : Play
 	[Fact]
 	public void ACheatedSlowRunGetsTheBrokenEggAndSavesNoBests()
 	{
-		Start("DEMO_A1");
-		Do("touch Ground", "press CheatsManager.ToggleInvincibility", "wait 92", "touch FinishGate", "wait 0.5");
+		StartWithEveryBonus();
+		Do("wait 1", "press GameManager.MenuButtonPressed", "press GameManager.CheatButtonPressed", "press CheatsManager.ToggleInvincibility",
+			"press GameManager.CheatBackButtonPressed", "press GameManager.ContinueButtonPressed", "wait 91", "touch FinishGate", "wait 0.5");
 		Assert.True(Engine.Find("FinishGateBroken").GetComponent<AudioSource>().isPlaying);
 		Do("wait 2");
 		Assert.Equal("(Broken) 1", Text("ScoreText3"));
@@ -196,8 +197,8 @@ public class LevelTests : Play
 	[Fact]
 	public void TheMenuScreensOpenAndCloseAndMuteTurnsTheSoundOff()
 	{
-		Start("DEMO_A1");
-		Do("touch Ground", "wait 1", "press GameManager.MenuButtonPressed", "press GameManager.ControlsButtonPressed");
+		StartWithEveryBonus();
+		Do("wait 1", "press GameManager.MenuButtonPressed", "press GameManager.ControlsButtonPressed");
 		Assert.True(On("ControlsScreen"));
 		Assert.False(On("MenuButtons"));
 		Do("press GameManager.CloseControls", "press GameManager.CheatButtonPressed");
@@ -217,7 +218,7 @@ public class LevelTests : Play
 		Assert.True(On("MuteButton"));
 		Assert.False(On("MenuButtons"));
 		int shown = Log.Count;
-		Do("press GameManager.AchievementsButtonPressed");
+		Do("press GameManager.MenuButtonPressed", "press GameManager.AchievementsButtonPressed");
 		Assert.Contains("Achievement ACHIEVEMENT_ID_CONTROLS: 100", Log.Skip(shown));
 	}
 

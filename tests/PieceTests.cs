@@ -52,14 +52,15 @@ public class PieceTests : Play
 		Assert.True(gate.gate.enabled);
 		Assert.Equal("PanelDim", panel.BG.material.mainTexture.name);
 
-		// The same panel set to the red band: negative gravity below -1.72 (slider under 0.28).
-		panel.type = ColourPanel.Type.Red;
+		// The red band panel: negative gravity below -1.72 (slider under 0.28).
+		ColourPanel band = Get<ColourPanel>("BandPanel");
+		Gate bandGate = Get<Gate>("BandGate");
 		Do("slide 0.1", "wait 0.1");
-		Assert.False(gate.gate.enabled);
-		Assert.Equal("PanelBright", panel.R.material.mainTexture.name);
+		Assert.False(bandGate.gate.enabled);
+		Assert.Equal("PanelBright", band.R.material.mainTexture.name);
 		Do("slide 0.5", "wait 0.1");
-		Assert.True(gate.gate.enabled);
-		Assert.Equal("PanelDim", panel.R.material.mainTexture.name);
+		Assert.True(bandGate.gate.enabled);
+		Assert.Equal("PanelDim", band.R.material.mainTexture.name);
 	}
 
 	// Job 15
@@ -166,7 +167,7 @@ public class PieceTests : Play
 	[Fact]
 	public void TheKeyBoxIsPushedCarriedByTheBoxTeleporterAndOpensTheKeyGateAndItsLossShowsTheBanner()
 	{
-		Start("DEMO_A1");
+		Start("DEMO_A3");
 		KeyBox key = KeyBox.Instance;
 		KeyGate gate = Get<KeyGate>("KeyGate");
 		Do("touch Ground", "touch KeyBox Ground", "wait 0.5", "key D down", "touch KeyBox -1 0", "wait 0.1", "key D up", "leave KeyBox");
@@ -217,6 +218,20 @@ public class PieceTests : Play
 		Do("press GravityManager.PressZeroGravityButton", "wait 0.2", "touch TeleporterSender", "wait 0.1");
 		Assert.Equal(GravityManager.State.Negative, GravityManager.Instance.state);
 		Assert.Equal(-1.5f, GravityManager.Instance.level);
+	}
+
+	// Once the hero has left it, the receiver sends back, and its blue flag turns positive gravity red and hides its button.
+	[Fact]
+	public void AReceiverWithoutBlueTurnsPositiveGravityRedAndRefusesItAfter()
+	{
+		Start("DEMO_A3");
+		Do("touch Ground", "wait 0.5", "touch TeleporterSender", "wait 2.6", "leave TeleporterSender", "press GravityManager.PressPositiveGravityButton",
+			"touch TeleporterReceiver", "wait 0.1", "leave TeleporterReceiver", "wait 0.6", "touch TeleporterReceiver", "wait 2.6");
+		Assert.Equal(210, Hero.transform.position.x, 1);
+		Assert.Equal(GravityManager.State.Negative, GravityManager.Instance.state);
+		Assert.False(GravityManager.Instance.positiveGravityEnabled || Engine.Find("PositiveButton").activeSelf);
+		Do("press GravityManager.PressPositiveGravityButton", "wait 0.1");
+		Assert.Equal(GravityManager.State.Negative, GravityManager.Instance.state);
 	}
 
 	// Job 19

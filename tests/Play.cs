@@ -29,6 +29,20 @@ public abstract class Play : IDisposable
 		foreach (string line in lines) Program.Execute(line);
 	}
 
+	// A save with every bonus (12 coins and the apple bonus): the menu level shows the cheat and bonus
+	// buttons, which Main keeps through the warp into the first level, where the hero stands.
+	protected void StartWithEveryBonus()
+	{
+		Start("DEMO_A0");
+		Game.bonusTotal = 12;
+		Game.appleBonusUnlocked = true;
+		Game.Save();
+		Start("DEMO_A0");
+		Do("wait 0.1", "touch Ground", "wait 1", "touch Warp1");
+		while (Application.loadedLevelName != "DEMO_A1") Do("wait 0.1");
+		Do("touch Ground");
+	}
+
 	protected string SaveFile { get { return Path.Combine(SaveFolder, "playerInfo.dat"); } }
 	protected static Player Hero { get { return Player.Instance; } }
 	protected static GameManager Game { get { return GameManager.Instance; } }

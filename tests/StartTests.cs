@@ -36,6 +36,15 @@ public class StartTests : Play
 		Assert.Equal("DEMO_A0", Application.loadedLevelName);
 	}
 
+	[Fact]
+	public void LoadGameIsRefusedWithoutASave()
+	{
+		Start("Splash");
+		Do("wait 10", "press SplashScreen.LoadGamePressed", "wait 5");
+		Assert.Equal("Splash", Application.loadedLevelName);
+		Assert.True(Engine.Find("PlayButton").activeSelf);
+	}
+
 	void Saved()
 	{
 		Start("DEMO_A0");
