@@ -30,7 +30,6 @@ public class CrazyGas : MonoBehaviour {
 		}
 	
 		if(gassed) {
-			// remainingTime is never reset, so time spent gassed adds up across repeated gassings.
 			remainingTime -= Time.deltaTime;
 		}
 	}
@@ -43,11 +42,12 @@ public class CrazyGas : MonoBehaviour {
 			if(!Player.Instance.purpleGasEnabled) {
 				if(collider.gameObject.layer == LayerMask.NameToLayer("Player")) {
 					gassed = true;
+					remainingTime = time;
 					Player.Instance.Gassed();
 					BackgroundGO.SetActive(false);
 					SocialManager.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID_GASSED");
 
-					StartCoroutine(ResetBackground_Coroutine(time));
+					StartCoroutine("ResetBackground_Coroutine", time);
 				}
 			}
 		}
@@ -80,7 +80,7 @@ public class CrazyGas : MonoBehaviour {
 		}
 		
 		gassed = true;
-		StartCoroutine(ResetBackground_Coroutine(remainingTime));
+		StartCoroutine("ResetBackground_Coroutine", remainingTime);
 		
 	}
 

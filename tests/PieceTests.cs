@@ -310,6 +310,18 @@ public class PieceTests : Play
 	}
 
 	[Fact]
+	public void APauseHoldsTheGasTimeAndASecondGassingPausedKeepsItsFullTime()
+	{
+		Start("DEMO_A1");
+		Do("touch Ground", "wait 0.1", "touch CrazyGas", "wait 5", "press GameManager.MenuButtonPressed", "wait 2", "press GameManager.ContinueButtonPressed", "wait 4");
+		Assert.True(Hero.gassed);
+		Do("wait 1.5");
+		Assert.False(Hero.gassed);
+		Do("wait 1.9", "touch CrazyGas", "wait 1", "press GameManager.MenuButtonPressed", "wait 1", "press GameManager.ContinueButtonPressed", "wait 1");
+		Assert.True(Hero.gassed);
+	}
+
+	[Fact]
 	public void ARockRollsWithGravityAndKillsAndRoachesWalkHurtAndOnlyThePlainOneIsSquashed()
 	{
 		Random.InitState(1);
