@@ -133,6 +133,16 @@ public class PieceTests : Play
 	}
 
 	[Fact]
+	public void ARedBoxAsleepInAVisibilityZoneDoesNotSquashTheHeroUntilItWakes()
+	{
+		Start("DEMO_A1");
+		Do("touch Ground", "touch BoxRed Visibility", "wait 0.5", "touch BoxRed 0 -1", "wait 0.2");
+		Assert.Equal(Player.State.Idle, Hero.state);
+		Do("leave BoxRed Visibility", "wait 0.1");
+		Assert.Equal(Player.State.Death, Hero.state);
+	}
+
+	[Fact]
 	public void ABoxPlugsAFireHoleAndUnpluggingRelightsIt()
 	{
 		Start("DEMO_A1");

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (the engine is a host these machines lack). There is no collision
 // detection: the host declares contacts, and the engine sends the collision and trigger messages
-// for them, moves bodies by their velocity and stops what goes into a touched surface.
+// for them, moves bodies by their velocity and stops what goes into a touched surface. A body with
+// detectCollisions off makes no solid contacts.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -143,6 +144,8 @@ namespace UnityEngine
 			foreach (Contact c in contacts.ToArray())
 			{
 				bool trigger = c.a.isTrigger || c.b.isTrigger;
+				// A body with detectCollisions off makes no solid contact; it begins anew once that is on.
+				if (!trigger && !Solid(c)) { c.entered = false; if (c.leaving) contacts.Remove(c); continue; }
 				string phase = c.leaving ? "Exit" : c.entered ? "Stay" : "Enter";
 				if (c.leaving) contacts.Remove(c);
 				c.entered = true;
@@ -158,9 +161,12 @@ namespace UnityEngine
 				}
 			}
 			foreach (Rigidbody body in Engine.Objects.ToArray().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody>()))
-				body.Integrate(dt, contacts.Where(c => !c.leaving && !c.a.isTrigger && !c.b.isTrigger)
+				body.Integrate(dt, contacts.Where(c => !c.leaving && Solid(c))
 					.Select(c => c.a.attachedRigidbody == body && Stops(c.b, body) ? c.normal : c.b.attachedRigidbody == body && Stops(c.a, body) ? -c.normal : Vector3.zero));
 		}
+
+		static bool Solid(Contact c) { return !c.a.isTrigger && !c.b.isTrigger && Detects(c.a) && Detects(c.b); }
+		static bool Detects(Collider c) { Rigidbody r = c.attachedRigidbody; return r == null || r.detectCollisions; }
 
 		// A lighter moving body gives way: it does not stop a heavier one (a minecart under the hero).
 		static bool Stops(Collider other, Rigidbody body)
