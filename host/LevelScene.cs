@@ -13,7 +13,8 @@ public static partial class Scenes
 		string scene = Application.loadedLevelName ?? "";
 		int area = scene.Length > 0 && char.IsDigit(scene[scene.Length - 1]) ? scene[scene.Length - 1] - '0' : 1;
 
-		Build.Box(Build.Obj("Ground", null, new Vector3(180, -0.5f, 0), "Ground")).size = new Vector3(400, 1, 2);
+		BoxCollider ground = Build.Box(Build.Obj("Ground", null, new Vector3(180, -0.5f, 0), "Ground"));
+		ground.size = new Vector3(400, 1, 2); ground.material = GroundMaterial;
 
 		LevelManager level = Build.Add<LevelManager>("LevelManager");
 		level.LevelMusic = Build.Sound("LevelMusic", level.gameObject);

@@ -9,8 +9,12 @@ using static Build;
 
 public static partial class Scenes
 {
+	// One physic material asset for the ground of every level, which the hero's Player bounces.
+	static PhysicMaterial GroundMaterial;
+
 	public static void Register()
 	{
+		GroundMaterial = new PhysicMaterial();
 		Engine.Scenes["Splash"] = SplashScene;
 		Engine.Scenes["Main"] = MainScene;
 		foreach (Level level in LitJson.JsonMapper.ToObject<List<Level>>(LevelsText().text))
@@ -126,7 +130,7 @@ public static partial class Scenes
 		player.invincibleTexture = Tex("invincible");
 		player.invincible2Texture = Tex("invincible2");
 		player.playerPhysicsMaterial = new PhysicMaterial();
-		player.groundPhysicsMaterial = new PhysicMaterial();
+		player.groundPhysicsMaterial = GroundMaterial;
 
 		GravityManager gravity = Add<GravityManager>("GravityManager", main);
 		GameObject bar = gravity.gameObject;
@@ -186,7 +190,7 @@ public static partial class Scenes
 		LevelManager level = Add<LevelManager>("LevelManager");
 		level.LevelMusic = Sound("LevelMusic", level.gameObject);
 		level.Background_grp = Obj("Background_grp");
-		Box(Obj("Ground", position: new Vector3(0, -0.5f, 0), layer: "Ground"));
+		Box(Obj("Ground", position: new Vector3(0, -0.5f, 0), layer: "Ground")).material = GroundMaterial;
 
 		SpawnMaster spawns = Add<SpawnMaster>("SpawnMaster");
 		spawns.SpawnPoints.Add(Checkpoint("Spawn", spawns.gameObject, Vector3.zero, true));

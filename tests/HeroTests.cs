@@ -142,6 +142,20 @@ public class HeroTests : Play
 	}
 
 	[Fact]
+	public void InZeroGravityTheHeroBouncesOffAWallButALandingDoesNotBounce()
+	{
+		Level("DEMO_A3");
+		Rigidbody body = Hero.GetComponent<Rigidbody>();
+		Do("leave Ground", "wait 0.5", "touch Ground", "wait 0.1");
+		Assert.Equal(0f, body.velocity.y);
+		Do("key D down", "wait 0.5", "key D up", "press GravityManager.PressZeroGravityButton", "wait 0.1");
+		float speed = body.velocity.x;
+		Do("touch Ground -1 0", "wait 0.1");
+		Assert.True(speed > 5);
+		Assert.Equal(-speed, body.velocity.x, 3);
+	}
+
+	[Fact]
 	public void GravityButtonsAreRefusedByTheAreaInTheAirPausedAndDead()
 	{
 		Level("DEMO_A1");

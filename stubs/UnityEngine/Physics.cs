@@ -1,7 +1,8 @@
 // Stand-in for Unity's physics (the engine is a host these machines lack). There is no collision
 // detection: the host declares contacts, and the engine sends the collision and trigger messages
-// for them, moves bodies by their velocity and stops what goes into a touched surface. A body with
-// detectCollisions off makes no solid contacts.
+// for them, moves bodies by their velocity and stops what goes into a touched surface, or on the
+// touch sends it back as far as the materials' bounciness asks. A body with detectCollisions off
+// makes no solid contacts.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -53,14 +54,14 @@ namespace UnityEngine
 
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
 
-		internal void Integrate(float dt, IEnumerable<Vector3> normals)
+		internal void Integrate(float dt, IEnumerable<(Vector3, float)> surfaces)
 		{
 			if (isKinematic || sleeping) return;
 			velocity *= Mathf.Clamp01(1 - drag * dt);
-			foreach (Vector3 n in normals)
+			foreach ((Vector3 n, float bounciness) in surfaces)
 			{
 				float into = Vector3.Dot(velocity, n);
-				if (into < 0) velocity -= n * into;
+				if (into < 0) velocity -= n * into * (1 + bounciness);
 			}
 			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
@@ -114,7 +115,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		class Contact { public Collider a, b; public Vector3 normal; public bool entered, leaving; }
+		class Contact { public Collider a, b; public Vector3 normal; public bool entered, leaving, impact = true; }
 		static readonly List<Contact> contacts = new List<Contact>();
 
 		internal static void Clear() { contacts.Clear(); }
@@ -122,12 +123,14 @@ namespace UnityEngine
 		static Contact Find(Collider a, Collider b) { return contacts.FirstOrDefault(c => c.a == a && c.b == b || c.a == b && c.b == a); }
 
 		// Declares that a touches b; normal is as a sees it, pointing from b toward a. The messages
-		// follow at the next fixed step.
+		// follow at the next fixed step, and so does the impact: the velocity going into the surface
+		// comes back times the average bounciness of the two materials (none counts as 0). While
+		// the contact lasts that velocity is only taken away, so a resting body stays at rest.
 		public static void Touch(Collider a, Collider b, Vector3 normal)
 		{
 			Contact c = Find(a, b);
 			if (c == null) contacts.Add(new Contact { a = a, b = b, normal = normal.normalized });
-			else { c.leaving = false; c.normal = c.a == a ? normal.normalized : -normal.normalized; }
+			else { c.leaving = false; c.impact = true; c.normal = c.a == a ? normal.normalized : -normal.normalized; }
 		}
 
 		public static void Leave(Collider a, Collider b)
@@ -162,10 +165,13 @@ namespace UnityEngine
 			}
 			foreach (Rigidbody body in Engine.Objects.ToArray().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody>()))
 				body.Integrate(dt, contacts.Where(c => !c.leaving && Solid(c))
-					.Select(c => c.a.attachedRigidbody == body && Stops(c.b, body) ? c.normal : c.b.attachedRigidbody == body && Stops(c.a, body) ? -c.normal : Vector3.zero));
+					.Select(c => (c.a.attachedRigidbody == body && Stops(c.b, body) ? c.normal : c.b.attachedRigidbody == body && Stops(c.a, body) ? -c.normal : Vector3.zero,
+						c.impact ? (Bounciness(c.a) + Bounciness(c.b)) / 2 : 0)));
+			foreach (Contact c in contacts) c.impact = false;
 		}
 
 		static bool Solid(Contact c) { return !c.a.isTrigger && !c.b.isTrigger && Detects(c.a) && Detects(c.b); }
+		static float Bounciness(Collider c) { return c.material ? c.material.bounciness : 0; }
 		static bool Detects(Collider c) { Rigidbody r = c.attachedRigidbody; return r == null || r.detectCollisions; }
 
 		// A lighter moving body gives way: it does not stop a heavier one (a minecart under the hero).
