@@ -134,6 +134,16 @@ public class PieceTests : Play
 	}
 
 	[Fact]
+	public void ARedBoxAsleepInAVisibilityZoneDoesNotSquashTheHeroUntilItWakes()
+	{
+		Start("DEMO_A1");
+		Do("touch Ground", "touch BoxRed Visibility", "wait 0.5", "touch BoxRed 0 -1", "wait 0.2");
+		Assert.Equal(Player.State.Idle, Hero.state);
+		Do("leave BoxRed Visibility", "wait 0.1");
+		Assert.Equal(Player.State.Death, Hero.state);
+	}
+
+	[Fact]
 	public void ABoxPlugsAFireHoleAndUnpluggingRelightsIt()
 	{
 		Start("DEMO_A1");
@@ -322,6 +332,18 @@ public class PieceTests : Play
 		Assert.True(Hero.GetComponent<Rigidbody>().velocity.x < 0);
 		Do("wait 9.6");
 		Assert.True(!Hero.gassed && background.activeSelf);
+	}
+
+	[Fact]
+	public void APauseHoldsTheGasTimeAndASecondGassingPausedKeepsItsFullTime()
+	{
+		Start("DEMO_A1");
+		Do("touch Ground", "wait 0.1", "touch CrazyGas", "wait 5", "press GameManager.MenuButtonPressed", "wait 2", "press GameManager.ContinueButtonPressed", "wait 4");
+		Assert.True(Hero.gassed);
+		Do("wait 1.5");
+		Assert.False(Hero.gassed);
+		Do("wait 1.9", "touch CrazyGas", "wait 1", "press GameManager.MenuButtonPressed", "wait 1", "press GameManager.ContinueButtonPressed", "wait 1");
+		Assert.True(Hero.gassed);
 	}
 
 	[Fact]
