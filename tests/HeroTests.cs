@@ -49,6 +49,23 @@ public class HeroTests : Play
 		Assert.Equal(Player.State.Idle, Hero.state);
 	}
 
+	// Job 5: on the ground friction stops the hero soon after D is let go; a landing from a jump,
+	// where the scripts set friction 0, does not brake him though the ground takes his fall away.
+	[Fact]
+	public void FrictionStopsTheHeroOnTheGroundButNotWhereHeLandsFromAJump()
+	{
+		Level("DEMO_A1");
+		Rigidbody body = Hero.GetComponent<Rigidbody>();
+		Do("key D down", "wait 1", "key D up", "wait 1");
+		Assert.Equal(0f, body.velocity.x);
+		Do("key D down", "wait 1", "key D up", "key W down", "key W up", "wait 0.1", "leave Ground", "wait 1");
+		float speed = body.velocity.x;
+		Do("touch Ground", "wait 0.02");
+		Assert.InRange(body.velocity.x, speed - 0.5f, speed);
+		Do("wait 0.5");
+		Assert.Equal(0f, body.velocity.x);
+	}
+
 	[Fact]
 	public void WalkingLeftGoesAsFarAsWalkingRight()
 	{

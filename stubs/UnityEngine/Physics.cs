@@ -1,8 +1,10 @@
 // Stand-in for Unity's physics (the engine is a host these machines lack). There is no collision
 // detection: the host declares contacts, and the engine sends the collision and trigger messages
 // for them, moves bodies by their velocity and stops what goes into a touched surface, or on the
-// touch sends it back as far as the materials' bounciness asks. A body with detectCollisions off
-// makes no solid contacts.
+// touch sends it back as far as the materials' bounciness asks. Friction takes away velocity along a
+// touched surface: the pair's dynamicFriction (combined by frictionCombine) times the velocity that
+// the surface took away in that step, never past zero. A body with detectCollisions off makes no
+// solid contacts.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -54,14 +56,17 @@ namespace UnityEngine
 
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
 
-		internal void Integrate(float dt, IEnumerable<(Vector3, float)> surfaces)
+		internal void Integrate(float dt, IEnumerable<(Vector3, float, float)> surfaces)
 		{
 			if (isKinematic || sleeping) return;
 			velocity *= Mathf.Clamp01(1 - drag * dt);
-			foreach ((Vector3 n, float bounciness) in surfaces)
+			foreach ((Vector3 n, float bounciness, float friction) in surfaces)
 			{
 				float into = Vector3.Dot(velocity, n);
-				if (into < 0) velocity -= n * into * (1 + bounciness);
+				if (into >= 0) continue;
+				velocity -= n * into * (1 + bounciness);
+				Vector3 along = velocity - n * Vector3.Dot(velocity, n);
+				if (along.magnitude > 0) velocity -= along * Mathf.Min(1, friction * -into / along.magnitude);
 			}
 			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
@@ -166,12 +171,26 @@ namespace UnityEngine
 			foreach (Rigidbody body in Engine.Objects.ToArray().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody>()))
 				body.Integrate(dt, contacts.Where(c => !c.leaving && Solid(c))
 					.Select(c => (c.a.attachedRigidbody == body && Stops(c.b, body) ? c.normal : c.b.attachedRigidbody == body && Stops(c.a, body) ? -c.normal : Vector3.zero,
-						c.impact ? (Bounciness(c.a) + Bounciness(c.b)) / 2 : 0)));
+						c.impact ? (Bounciness(c.a) + Bounciness(c.b)) / 2 : 0, Friction(c.a.material, c.b.material))));
 			foreach (Contact c in contacts) c.impact = false;
 		}
 
 		static bool Solid(Contact c) { return !c.a.isTrigger && !c.b.isTrigger && Detects(c.a) && Detects(c.b); }
 		static float Bounciness(Collider c) { return c.material ? c.material.bounciness : 0; }
+
+		// Of two combine modes, the one later in Average, Minimum, Multiply, Maximum wins; no material counts as 0.
+		static float Friction(PhysicMaterial a, PhysicMaterial b)
+		{
+			float x = a ? a.dynamicFriction : 0, y = b ? b.dynamicFriction : 0;
+			switch ((PhysicMaterialCombine)System.Math.Max((int)(a ? a.frictionCombine : 0), (int)(b ? b.frictionCombine : 0)))
+			{
+				case PhysicMaterialCombine.Minimum: return Mathf.Min(x, y);
+				case PhysicMaterialCombine.Multiply: return x * y;
+				case PhysicMaterialCombine.Maximum: return Mathf.Max(x, y);
+				default: return (x + y) / 2;
+			}
+		}
+
 		static bool Detects(Collider c) { Rigidbody r = c.attachedRigidbody; return r == null || r.detectCollisions; }
 
 		// A lighter moving body gives way: it does not stop a heavier one (a minecart under the hero).
