@@ -146,9 +146,11 @@ public static partial class Scenes
 		Build.Box(fx, true);
 		fx.AddComponent<ParticleSystem>();
 
-		// Pickups: health, an apple and the three bonus coins.
+		// Pickups: health, an apple (DEMO_A1 has 190, Apple and Apple2 to Apple190, as many as the
+		// apple bonus takes) and the three bonus coins.
 		Piece<HealthItem>("Health", 300, true, null, null, 1).gainHealth = 1;
-		Piece<HealthItem>("Apple", 302, true, null, null, 1).gainHealth = 0.05f;
+		for (int n = 1; n <= (area == 1 ? 190 : 1); n++)
+			Piece<HealthItem>(n == 1 ? "Apple" : "Apple" + n, 302, true, null, null, 1).gainHealth = 0.05f;
 		for (int n = 1; n <= 3; n++)
 		{
 			HealthItem coin = Piece<HealthItem>("Bonus" + n, 302 + 2 * n, true, null, null, 1);

@@ -151,7 +151,7 @@ public static partial class Scenes
 		player.audio_hotdog = Sound("HotdogSound", hero);
 		player.audio_bonus = Sound("BonusSound", hero);
 		player.audio_healthItem = Sound("HealthItemSound", hero);
-		player.garyMaterial = new Material();
+		player.garyMaterial = player.rig.AddComponent<Renderer>().material;
 		player.normalTexture = Tex("normal");
 		player.gassedTexture = Tex("gassed");
 		player.invincibleTexture = Tex("invincible");

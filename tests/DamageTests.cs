@@ -45,10 +45,12 @@ public class DamageTests : Play
 	public void FurtherDamageWaitsTheDelayWhileTheHeroFlashesAndTheIconFollowsTheBands()
 	{
 		Level();
-		Do("touch ElectricFence", "wait 0.7");
+		Do("touch ElectricFence", "wait 0.6");
+		Assert.EndsWith("texture=invincible2", Show("GaryRealRig"));
+		Do("wait 0.1");
+		Assert.EndsWith("texture=invincible", Show("GaryRealRig"));
 		Assert.Equal(0.75f, Hero.health, 3);
 		Assert.Equal("healthIdle", Icon);
-		Assert.StartsWith("invincible", Hero.garyMaterial.mainTexture.name);
 		Do("wait 1.1");
 		Assert.Equal(0.75f, Hero.health, 3);
 		Do("wait 0.9");
@@ -155,11 +157,15 @@ public class DamageTests : Play
 	public void The190thAppleUnlocksTheBonusButtonAndSavesAtOnce()
 	{
 		Level();
-		LevelManager.Instance.appleCount = 189;
-		Do("touch Apple", "wait 0.2");
+		Do("touch Apple");
+		for (int n = 2; n < 190; n++) Do("touch Apple" + n);
+		Do("wait 0.2");
+		Assert.False(Game.appleBonusUnlocked);
+		Do("touch Apple190", "wait 0.2");
 		Assert.True(Game.appleBonusUnlocked);
 		Assert.True(Shown("AppleBonusBanner"));
-		Assert.True(Engine.Find("BonusButton").activeSelf);
+		Do("press GameManager.MenuButtonPressed", "press GameManager.BonusButtonPressed");
+		Assert.True(Shown("BonusScreen"));
 
 		Start("DEMO_A0");
 		Do("wait 0.1");

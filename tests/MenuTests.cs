@@ -47,6 +47,17 @@ public class MenuTests : Play
 		Assert.False(Engine.Find("CheatButton").activeSelf);
 	}
 
+	// The totals' labels share their names with each level's, so a level's own is read by its path.
+	[Fact]
+	public void AFinishedLevelsOwnScoreLabelIsReadByItsPath()
+	{
+		Start("DEMO_A1");
+		Do("touch Ground", "wait 1", "touch FinishGate", "wait 25.1");
+		Assert.Equal("DEMO_A0", Application.loadedLevelName);
+		Assert.EndsWith("text=\"" + Game.levelScores[1] + "\"", Show("LevelScore1/Score"));
+		Assert.EndsWith("text=\"\"", Show("LevelScore2/Score"));
+	}
+
 	static string Label(string score, string name)
 	{
 		foreach (TextMesh text in Engine.Find(score).GetComponentsInChildren<TextMesh>())

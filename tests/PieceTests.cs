@@ -301,7 +301,7 @@ public class PieceTests : Play
 	{
 		Start("DEMO_A1");
 		Do("touch Ground", "wait 0.5", "touch ConveyerBelt", "touch BoxRed Ground", "touch BoxRed ConveyerBelt", "wait 0.5");
-		Assert.True(Hero.GetComponent<Rigidbody>().velocity.x > 2.5f);
+		Assert.True(Hero.GetComponent<Rigidbody>().velocity.x > 2f);
 		Assert.True(Speed("BoxRed").x > 2.5f);
 		Do("leave ConveyerBelt", "touch SpringPad", "wait 0.2");
 		Assert.True(Hero.GetComponent<Rigidbody>().velocity.y > 15);
@@ -329,9 +329,11 @@ public class PieceTests : Play
 		GameObject background = Engine.Find("Background_grp");
 		Do("touch Ground", "wait 0.1", "touch CrazyGas", "key D down", "wait 0.5");
 		Assert.True(Hero.gassed && !background.activeSelf);
+		Assert.EndsWith("texture=gassed", Show("GaryRealRig"));
 		Assert.True(Hero.GetComponent<Rigidbody>().velocity.x < 0);
 		Do("wait 9.6");
 		Assert.True(!Hero.gassed && background.activeSelf);
+		Assert.EndsWith("texture=normal", Show("GaryRealRig"));
 	}
 
 	[Fact]

@@ -43,6 +43,17 @@ public abstract class Play : IDisposable
 		Do("touch Ground");
 	}
 
+	// The line that `show NAME` prints.
+	protected string Show(string name)
+	{
+		TextWriter console = Console.Out;
+		StringWriter line = new StringWriter();
+		Console.SetOut(line);
+		try { Do("show " + name); }
+		finally { Console.SetOut(console); }
+		return line.ToString().Trim();
+	}
+
 	protected string SaveFile { get { return Path.Combine(SaveFolder, "playerInfo.dat"); } }
 	protected static Player Hero { get { return Player.Instance; } }
 	protected static GameManager Game { get { return GameManager.Instance; } }
