@@ -72,18 +72,9 @@ public static class Program
 		}
 	}
 
-	// A name may be a path, Parent/Child, as Unity's GameObject.Find takes one.
 	static GameObject Named(string name)
 	{
-		string[] path = name.Split('/');
-		return Engine.Objects.FirstOrDefault(o => OnPath(o.transform, path)) ?? throw new ArgumentException("no object named " + name);
-	}
-
-	static bool OnPath(Transform t, string[] path)
-	{
-		for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
-			if (t == null || t.name != path[i]) return false;
-		return true;
+		return Engine.Find(name) ?? throw new ArgumentException("no object named " + name);
 	}
 
 	// A UI button: calls the public method on the object that holds it, once its button is shown.

@@ -43,7 +43,19 @@ namespace UnityEngine
 		}
 
 		public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
-		public static GameObject Find(string name) { return Objects.FirstOrDefault(o => o.name == name); }
+		// A name may be a path, Parent/Child, as GameObject.Find takes one.
+		public static GameObject Find(string name)
+		{
+			string[] path = name.Split('/');
+			return Objects.FirstOrDefault(o => OnPath(o.transform, path));
+		}
+
+		static bool OnPath(Transform t, string[] path)
+		{
+			for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+				if (t == null || t.name != path[i]) return false;
+			return true;
+		}
 
 		// Loads a scene at once, with the scenes that its Awake loads in turn.
 		public static void LoadScene(string name)

@@ -66,7 +66,8 @@ namespace UnityEngine
 				if (into >= 0) continue;
 				velocity -= n * into * (1 + bounciness);
 				Vector3 along = velocity - n * Vector3.Dot(velocity, n);
-				if (along.magnitude > 0) velocity -= along * Mathf.Min(1, friction * -into / along.magnitude);
+				float speed = along.magnitude;
+				if (speed > 0) velocity -= along * Mathf.Min(1, friction * -into / speed);
 			}
 			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
