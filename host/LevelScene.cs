@@ -96,7 +96,7 @@ public static partial class Scenes
 		// Moving pieces.
 		Platforms platform = Piece<Platforms>("Platforms", 160, false, "Platform", null, 2);
 		Build.Body(platform.gameObject, true);
-		platform.isHorizontal = true; platform.xLeft = 3; platform.xRight = 3;
+		platform.isHorizontal = true; platform.xLeft = -3; platform.xRight = 3;
 		Piece<ConveyerBelt>("ConveyerBelt", 170, true, "Ground");
 		SpringPad spring = Piece<SpringPad>("SpringPad", 180, false, "Ground");
 		spring.animation = Build.Clips(spring.gameObject, "Action");

@@ -43,6 +43,8 @@ public class BlockSpear : Block {
 	
 	public void Off() {
 		if (on) {
+			// A rise still waiting to raise the hitbox is called off, or it would bring it back.
+			StopCoroutine("On_Coroutine");
 			animation.Play("End");
 			StartCoroutine("Off_Coroutine");
 			particles.Stop();

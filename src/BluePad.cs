@@ -64,6 +64,8 @@ public class BluePad : MonoBehaviour {
 			// Delay shrinks with impact: forceDelay 30 and force -10 gives 3 s. A positive force
 			// gives a negative delay, which yields without waiting.
 			yield return new WaitForSeconds(-forceDelay/force);
+			// Nothing is launched if the object left the pad or was destroyed during the wait.
+			if (!objectOn || !forceObject.rigidbody) yield break;
 			if (layer == "Player") {				
 				// Force is negated to push back, with the player scaled by both multipliers: -10
 				// with 2 and 2 gives 40 upward.

@@ -158,20 +158,20 @@ public class Box : MonoBehaviour
                 MyRigidbody.velocity = velocity;
             }
 
-            // The push is treated as over once the box slows below 0.1 on the axis across gravity;
-            // this tests the signed value, so motion in the negative direction also ends it.
+            // The push is treated as over once the box slows below 0.1 on the axis across gravity,
+            // in either direction.
             if (roachPushing)
             {
                 if (Mathf.Abs(gravity.y) > 5)
                 {
-                    if (MyRigidbody.velocity.x < 0.1f){
+                    if (Mathf.Abs(MyRigidbody.velocity.x) < 0.1f){
                         roachPushing = false;
                     }
                 }
 
                 if (Mathf.Abs(gravity.x) > 5)
                 {
-                    if (MyRigidbody.velocity.y < 0.1f){
+                    if (Mathf.Abs(MyRigidbody.velocity.y) < 0.1f){
                         roachPushing = false;
                     }
                 }
@@ -569,7 +569,7 @@ public class Box : MonoBehaviour
     /// <summary>
     /// True when the player contacts a side face across gravity in the direction they are walking
     /// (reversed while gassed), and the contact normal is not too closely aligned with gravity (dot
-    /// product below 0.3).
+    /// product between -0.3 and 0.3).
     /// </summary>
     public bool CheckBeside(Collision collision)
     {
@@ -583,7 +583,7 @@ public class Box : MonoBehaviour
             {
                 if (normal.y < 0 && Player.Instance.walkingLeft || normal.y > 0 && Player.Instance.walkingRight)
                 {
-                    return dotProduct < .3f;
+                    return Mathf.Abs(dotProduct) < .3f;
                 }
             }
 
@@ -591,7 +591,7 @@ public class Box : MonoBehaviour
             {
                 if (normal.x < 0 && Player.Instance.walkingLeft || normal.x > 0 && Player.Instance.walkingRight)
                 {
-                    return dotProduct < .3f;
+                    return Mathf.Abs(dotProduct) < .3f;
                 }
             }
 
@@ -603,7 +603,7 @@ public class Box : MonoBehaviour
             {
                 if (normal.y < 0 && Player.Instance.walkingRight || normal.y > 0 && Player.Instance.walkingLeft)
                 {
-                    return dotProduct < .3f;
+                    return Mathf.Abs(dotProduct) < .3f;
                 }
             }
 
@@ -611,7 +611,7 @@ public class Box : MonoBehaviour
             {
                 if (normal.x < 0 && Player.Instance.walkingRight || normal.x > 0 && Player.Instance.walkingLeft)
                 {
-                    return dotProduct < .3f;
+                    return Mathf.Abs(dotProduct) < .3f;
                 }
             }
 

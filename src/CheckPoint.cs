@@ -52,9 +52,9 @@ public class CheckPoint : MonoBehaviour
                 checkpointRespawn.Play();
             }
             animation.Play("respawn");
-            yield return new WaitForSeconds(animation.clip.length + 1.5f);
+            yield return new WaitForSeconds(animation["respawn"].length + 1.5f);
             animation.Play("respawnEnd");
-            yield return new WaitForSeconds(animation.clip.length);
+            yield return new WaitForSeconds(animation["respawnEnd"].length);
         }
         yield return null;
     }

@@ -84,8 +84,11 @@ public class KeyBox : MonoBehaviour {
     void OnCollisionEnter(Collision collision) {
         string collisionLayer = LayerMask.LayerToName(collision.gameObject.layer);
         if(collisionLayer == "Box") {
-            grounded = true;
-            poppedUp = false;
+            // As on the ground, only a mostly vertical contact lands the box.
+            if (Mathf.Abs(collision.contacts[0].normal.y) > 0.5f) {
+                grounded = true;
+                poppedUp = false;
+            }
             if (MyRigidbody.velocity.magnitude > 0.2f && !hit.isPlaying) {
                 hit.Play();
             }
@@ -249,8 +252,8 @@ public class KeyBox : MonoBehaviour {
     /// <summary>
     /// True when the player touches a side face of the box facing the way they walk. That side is x
     /// when gravity is vertical and y when gravity is horizontal, reversed when gassed. The dot
-    /// product must stay below 0.3, so the contact is not along gravity. Needs |gravity| on one
-    /// axis above 5, otherwise false.
+    /// product must stay between -0.3 and 0.3, so the contact is not along gravity. Needs
+    /// |gravity| on one axis above 5, otherwise false.
     /// </summary>
     public bool CheckBeside(Collision collision) {
         Vector3 gravityDirection = gravity.normalized;
@@ -259,12 +262,12 @@ public class KeyBox : MonoBehaviour {
         if (!Player.Instance.gassed) {
             if (Mathf.Abs(gravity.x) > 5) {
                 if((normal.y < 0 && Player.Instance.walkingLeft) || (normal.y > 0 && Player.Instance.walkingRight)) {
-                    return dotProduct < 0.3f;
+                    return Mathf.Abs(dotProduct) < 0.3f;
                 }
             }
             if(Mathf.Abs(gravity.y) > 5) {
                 if ((normal.x < 0 && Player.Instance.walkingLeft) || (normal.x > 0 && Player.Instance.walkingRight)) {
-                    return dotProduct < 0.3f;
+                    return Mathf.Abs(dotProduct) < 0.3f;
                 }
             }
             return false;
@@ -272,12 +275,12 @@ public class KeyBox : MonoBehaviour {
         else {
             if (Mathf.Abs(gravity.x) > 5) {
                 if ((normal.y < 0 && Player.Instance.walkingRight) || (normal.y > 0 && Player.Instance.walkingLeft)) {
-                    return dotProduct < 0.3f;
+                    return Mathf.Abs(dotProduct) < 0.3f;
                 }
             }
             if (Mathf.Abs(gravity.y) > 5) {
                 if ((normal.x < 0 && Player.Instance.walkingRight) || (normal.x > 0 && Player.Instance.walkingLeft)) {
-                    return dotProduct < 0.3f;
+                    return Mathf.Abs(dotProduct) < 0.3f;
                 }
             }
             return false;

@@ -18,8 +18,9 @@ public class LevelWarp : MonoBehaviour {
 
 	void OnTriggerEnter(Collider collider)
 	{
-		// Blocks repeat triggers until WarpReset_Co clears the flag after 10 s.
-		if(!isWarping)
+		// Only the player ends the level; repeat triggers are blocked until WarpReset_Co clears the
+		// flag after 10 s.
+		if(!isWarping && collider.gameObject.layer == LayerMask.NameToLayer("Player"))
 		{
 			isWarping = true;
 			// player roll

@@ -61,15 +61,15 @@ public class Platforms : MonoBehaviour
             playerTransform.Translate(-speed * Time.deltaTime, 0, 0);
         }
 
-        //pause if the game is paused
-        if (GameManager.Instance.GameState == GameManager.State.Pause && beenTouched)
+        //pause if the game is paused, once the platform has started moving
+        if (GameManager.Instance.GameState == GameManager.State.Pause && (beenTouched || AlwaysMove))
         {
             paused = true;
             StopAllCoroutines();
         }
 
         //resume if the game returns to play
-        if (paused && beenTouched && GameManager.Instance.GameState == GameManager.State.Play)
+        if (paused && GameManager.Instance.GameState == GameManager.State.Play)
         {
             paused = false;
             StartCoroutine(Move_Coroutine());
@@ -105,8 +105,8 @@ public class Platforms : MonoBehaviour
 
     /// <summary>
     /// Each frame moves one step; the direction flips once it passes the bound, so it can overshoot
-    /// by up to one step. Left and down bounds are subtracted, so their default -1 sets the limit
-    /// on the same side as the start point.
+    /// by up to one step. Left and down bounds are offsets from the start point like right and up,
+    /// so their default -1 sets the limit one unit left of or below it.
     /// </summary>
     IEnumerator Move_Coroutine()
     {
@@ -128,7 +128,7 @@ public class Platforms : MonoBehaviour
             {
                 myTransform.Translate(-(speed * Time.deltaTime), 0f, 0f);
 
-                if (myTransform.position.x <= currentX - xLeft)
+                if (myTransform.position.x <= currentX + xLeft)
                 {
                     goLeft = false;
                 }
@@ -155,7 +155,7 @@ public class Platforms : MonoBehaviour
             {
                 myTransform.Translate(0f, -(speed * Time.deltaTime), 0f);
 
-                if (myTransform.position.y <= currentY - yDown)
+                if (myTransform.position.y <= currentY + yDown)
                 {
                     goDown = false;
                 }

@@ -81,6 +81,8 @@ public class RedPad : MonoBehaviour
             PadBounce.Play();
             string layer = LayerMask.LayerToName(forceObject.gameObject.layer);
             yield return new WaitForSeconds(-forceDelay / force);
+            // Nothing is launched if the object left the pad or was destroyed during the wait.
+            if (!objectOn || !forceObject.rigidbody) yield break;
             // The player gets the extra playerMultiplier and is marked airborne so ground logic
             // does not cancel the launch.
             if (layer == "Player")

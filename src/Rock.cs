@@ -42,6 +42,11 @@ public class Rock : MonoBehaviour {
         {
             rotChange = transform.rotation.z - lastRot.z;
         }
+        else
+        {
+            // At rest the roll rate is zero, so the roll sound stops.
+            rotChange = 0;
+        }
 
         float tempRotChange = Mathf.Abs(rotChange);
 

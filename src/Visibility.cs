@@ -10,8 +10,8 @@ public class Visibility : MonoBehaviour {
 		if (collider.tag == "toggleActive" || collider.tag == "Box") {
 			// Objects without a rigidbody are assumed to hold a ParticleSystem in their children.
 			if (collider.attachedRigidbody) {
-				collider.GetComponent<Rigidbody>().detectCollisions = false;
-				collider.GetComponent<Rigidbody>().Sleep();
+				collider.attachedRigidbody.detectCollisions = false;
+				collider.attachedRigidbody.Sleep();
 			} else {
 				ParticleSystem particle = collider.gameObject.GetComponentInChildren<ParticleSystem>();
                 particle.enableEmission = false;
@@ -25,8 +25,8 @@ public class Visibility : MonoBehaviour {
 	void OnTriggerExit(Collider collider) {
 		if (collider.tag == "toggleActive" || collider.tag == "Box") {
 			if (collider.attachedRigidbody) {
-				collider.GetComponent<Rigidbody>().detectCollisions = true;
-				collider.GetComponent<Rigidbody>().WakeUp();
+				collider.attachedRigidbody.detectCollisions = true;
+				collider.attachedRigidbody.WakeUp();
 			} else {
 				ParticleSystem particle = collider.gameObject.GetComponentInChildren<ParticleSystem>();
                 particle.enableEmission = true;

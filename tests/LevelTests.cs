@@ -46,6 +46,17 @@ public class LevelTests : Play
 	}
 
 	[Fact]
+	public void OnlyTheHeroEndsTheLevelAtItsWarp()
+	{
+		Start("DEMO_A1");
+		Do("touch Ground", "wait 0.5", "touch BoxRed LevelWarp", "wait 4");
+		Assert.Equal("DEMO_A1", Application.loadedLevelName);
+		Assert.Equal(GameManager.State.Play, Game.GameState);
+		Do("touch LevelWarp", "wait 4");
+		Assert.Equal("DEMO_A2", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void ADeathFadesOutWithTheLoadingEggsAndTheReloadKeepsTheDeath()
 	{
 		Start("DEMO_A1");

@@ -39,6 +39,21 @@ public class PieceTests : Play
 		Assert.Equal(Player.State.Death, Hero.state);
 	}
 
+	// The switch times out (the spear starts to rise) and is touched again at once: the spear goes
+	// back down, and its hitbox never comes up.
+	[Fact]
+	public void ASpearLoweredWhileItRisesKeepsItsHitboxDown()
+	{
+		Start("DEMO_A1");
+		BlockSpear spear = Get<BlockSpear>("BlockSpear");
+		Do("touch Ground", "wait 0.5", "touch Switch", "wait 5.05", "leave Switch", "wait 0.04", "touch Switch");
+		for (int i = 0; i < 10; i++)
+		{
+			Do("wait 0.034");
+			Assert.False(spear.spear.enabled);
+		}
+	}
+
 	[Fact]
 	public void AColourPanelLightsAndSendsItsMessageInItsBandAndGoesDarkWhenGravityLeavesIt()
 	{
@@ -294,6 +309,12 @@ public class PieceTests : Play
 		Do("press GameManager.ContinueButtonPressed", "leave Platforms", "wait 1");
 		Assert.Equal(162, platform.position.x, 0);
 		Assert.Equal(1, Hero.transform.position.x, 0);
+
+		// It turns 3 right of where it started and again 3 left of it (xLeft -3).
+		Do("wait 5");
+		Assert.Equal(159, platform.position.x, 0);
+		Do("wait 3");
+		Assert.Equal(158, platform.position.x, 0);
 	}
 
 	[Fact]
@@ -320,6 +341,18 @@ public class PieceTests : Play
 		Assert.Equal(0, Hero.GetComponent<Rigidbody>().velocity.y);
 		Do("wait 0.5");
 		Assert.True(Hero.GetComponent<Rigidbody>().velocity.y > 20);
+	}
+
+	[Fact]
+	public void ABoxThatLeavesThePadBeforeTheDelayIsNotLaunched()
+	{
+		Start("DEMO_A1");
+		Do("touch BoxRed RedPad", "wait 0.6", "touch BluePad", "wait 0.5", "leave BoxRed RedPad");
+		for (int i = 0; i < 50; i++)
+		{
+			Do("wait 0.1");
+			Assert.True(Speed("BoxRed").y <= 0);
+		}
 	}
 
 	[Fact]
