@@ -133,8 +133,9 @@ public class BGCamera : MonoBehaviour
 		// The shift lasts twice the requested time. A time of 1 gives a 2 s tween and a 2 s timer.
 		cameraShiftTime = time * 2.0f;
 		cameraShift = true;
-		// Earlier timers are not stopped, so whichever ends first clears cameraShift.
-		StartCoroutine(CameraShift_Coroutine(cameraShiftTime));
+		// An earlier timer is stopped, so it cannot clear cameraShift partway through this shift.
+		StopCoroutine("CameraShift_Coroutine");
+		StartCoroutine("CameraShift_Coroutine", cameraShiftTime);
 	}
 
 	// for dynamic Z shift

@@ -1041,7 +1041,7 @@ public class GameManager : MonoBehaviour
 	{
 		/// <summary>
 		/// Deserialization only resolves PlayerData. Any other type name in the stream raises
-		/// SerializationException, which Load does not catch.
+		/// SerializationException, which Load treats as a corrupt save.
 		/// </summary>
 		public override System.Type BindToType(string assemblyName, string typeName)
 		{
@@ -1156,9 +1156,12 @@ public class GameManager : MonoBehaviour
 		data.joystickVertical = joystickVertical;
 		data.joystickScale = joystickScale;
 
-		// Serialize the data and save it in the file, then close the file
-		bf.Serialize(file, data);
-		file.Close();
+		// Serialize the data and save it in the file, then close the file, even if writing fails
+		try {
+			bf.Serialize(file, data);
+		} finally {
+			file.Close();
+		}
 	}
 
 	// Data loading method
@@ -1175,9 +1178,16 @@ public class GameManager : MonoBehaviour
 			// Open the file
 			FileStream file = File.Open(Application.persistentDataPath + "/playerInfo.dat", FileMode.Open);
 
-			// Deserialize the file to a usable object
-			PlayerData data = (PlayerData)bf.Deserialize(file);
-			file.Close();
+			// Deserialize the file to a usable object; a corrupt save counts as none, so the
+			// file is closed and Awake goes on to load the levels.
+			PlayerData data;
+			try {
+				data = (PlayerData)bf.Deserialize(file);
+			} catch (SerializationException) {
+				return;
+			} finally {
+				file.Close();
+			}
 
 			// firstPlay stays true when no save file exists, and every field then keeps its
 			// Inspector value.

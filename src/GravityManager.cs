@@ -742,6 +742,8 @@ public class GravityManager : MonoBehaviour
 	
 	public void Reset() // called by Game Manager
 	{
+		// As in Awake: the state comes first, so -1.5 clamps to the Negative band.
+		SetGravityState(State.Negative);
 		SetGravityLevel(-1.5f);
 		SetRotation (Quaternion.identity);
 		// Sets gravity straight to 20.715 down after the level call, in place of the -14.715 that

@@ -94,7 +94,8 @@ public class HUDManager : MonoBehaviour
 			aspectRatio = (screenHeight/screenWidth);
 		}
 		
-		if (distance > 5)
+		// A platform that cannot tell its dpi reports 0, which gives no size.
+		if (Screen.dpi > 0 && distance > 5)
 		{
 				if(aspectRatio < 1.5f)
 				{
@@ -395,9 +396,12 @@ public class HUDManager : MonoBehaviour
 	
 	private IEnumerator ZeroAward()
 	{
-		if (eggs[0].gameObject.activeSelf)
+		// A bronze swap still running is cut short, and whichever earlier egg shows gives way.
+		StopCoroutine("BronzeAward");
+		if (eggs[0].gameObject.activeSelf || eggs[1].gameObject.activeSelf)
 		{
 			eggs[0].gameObject.SetActive (false);
+			eggs[1].gameObject.SetActive (false);
 			eggs[2].gameObject.SetActive (true);
 		}
 		eggs[2].Play ("Action");

@@ -147,7 +147,6 @@ public class Player : MonoBehaviour {
         garyMaterial.mainTexture = normalTexture;
         
         MyRigidbody = GetComponent<Rigidbody>();
-        MyAnimation = rig.GetComponent<Animation>();
 
         //Collider, GaryRealRig
         foreach (Transform child in base.gameObject.GetComponentsInChildren<Transform>()) {
@@ -162,6 +161,8 @@ public class Player : MonoBehaviour {
                 collider = child.GetComponent<Collider>();
             }
         }
+        // The rig may have come from the name search above.
+        MyAnimation = rig.GetComponent<Animation>();
 
         // A sleep threshold of 0 keeps the body awake, so contact events and manual gravity keep
         // being processed when it is at rest.

@@ -137,6 +137,8 @@ public class SplashScreen : MonoBehaviour {
     }
 
     public void SkipButtonPressed() {
+        // The story stops here, so it cannot turn the fade back or show its later steps.
+        StopCoroutine("StartIntro_Co");
         skipButtonGRP.SetActive(false);
         fadingOut = true;
         fadingIn = false;

@@ -145,6 +145,20 @@ public class HeroTests : Play
 		Assert.Equal("-1.0G", Gravity.label.text);
 	}
 
+	// A death in positive gravity: when the screen is black, gravity goes back to the Negative state
+	// and -1.5 on the label as well as down.
+	[Fact]
+	public void TheFadeAfterADeathResetsGravityToTheNegativeBand()
+	{
+		Level("DEMO_A2");
+		Do("press GravityManager.PressPositiveGravityButton", "wait 0.5", "touch Lava");
+		for (int i = 0; i < 60 && Gravity.gravity.y > -20; i++) Do("wait 0.1");
+		Assert.Equal(-20.715f, Gravity.gravity.y);
+		Assert.Equal(GravityManager.State.Negative, Gravity.state);
+		Assert.Equal(-1.5f, Gravity.level);
+		Assert.Equal("-1.5G", Gravity.label.text);
+	}
+
 	[Fact]
 	public void ZeroGravityMakesTheHeroBounceAndRoll()
 	{

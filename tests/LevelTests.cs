@@ -30,6 +30,20 @@ public class LevelTests : Play
 	}
 
 	[Fact]
+	public void ACorruptSaveCountsAsNoneAndTheLevelStillLoads()
+	{
+		System.IO.Directory.CreateDirectory(SaveFolder);
+		System.IO.File.WriteAllText(SaveFile, "not a save");
+		Start("DEMO_A1");
+		Do("wait 0.1");
+		Assert.Equal(2, Game.currentLevel.number);
+		Assert.True(Game.firstPlay);
+		Game.Save();
+		Start("DEMO_A1");
+		Assert.False(Game.firstPlay);
+	}
+
+	[Fact]
 	public void DoorsLoadTheNextAndPreviousLevelAFrameAfterTheLoadingPanel()
 	{
 		Start("DEMO_A1");
