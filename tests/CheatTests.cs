@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 21 to 23: cheats, sign-in and achievements, data files.
+// Cheats, sign-in and achievements, data files.
 public class CheatTests : Play
 {
 	// The pause menu, the cheat screen with each of its four toggles, back and continue.
@@ -12,7 +12,7 @@ public class CheatTests : Play
 		"press CheatsManager.ToggleInvincibility", "press CheatsManager.TogglePurpleGas", "press CheatsManager.ToggleSuperSpeed",
 		"press CheatsManager.ToggleFreePlay", "press GameManager.CheatBackButtonPressed", "press GameManager.ContinueButtonPressed" };
 
-	// Job 21: with every bonus the menu level shows the cheat button; its screen turns the cheats
+	// With every bonus the menu level shows the cheat button; its screen turns the cheats
 	// on, and the warp into a level turns them off.
 	[Fact]
 	public void TheCheatScreenTurnsTheCheatsOnAndTheWarpTurnsThemOff()
@@ -113,7 +113,7 @@ public class CheatTests : Play
 		Assert.True(CheatsManager.Instance.cheatsUsed);
 	}
 
-	// Job 22: signed in at start; a finish reports the achievements and the scores, which the
+	// Signed in at start; a finish reports the achievements and the scores, which the
 	// Leaderboards and Achievements buttons print again.
 	[Fact]
 	public void SignedInAFinishReportsAndTheButtonsShowTheReports()
@@ -188,7 +188,7 @@ public class CheatTests : Play
 		return folder;
 	}
 
-	// Job 23: SaveLevels writes the levels as indented JSON, and ReadJson reads the file back.
+	// SaveLevels writes the levels as indented JSON, and ReadJson reads the file back.
 	[Fact]
 	public void SaveLevelsWritesIndentedJsonThatReadJsonReadsBack()
 	{

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 7 (damage, death, respawn), 8 (checkpoints, save file), 9 (pickups), 10 (HUD timer) and 13 (help).
+// Damage, death and respawn, checkpoints and the save file, pickups, the HUD timer and help.
 public class DamageTests : Play
 {
 	static HUDManager Hud { get { return HUDManager.Instance; } }

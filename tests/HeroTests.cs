@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 4, 5 and 6: the hero's controls, gravity and the cameras.
+// The hero's controls, gravity and the cameras.
 public class HeroTests : Play
 {
 	static GravityManager Gravity { get { return GravityManager.Instance; } }
@@ -18,7 +18,6 @@ public class HeroTests : Play
 	static Box Crate(string holder) { return Engine.Find(holder).GetComponentInChildren<Box>(); }
 	static string Crown { get { return Engine.Find("GravityCrown").GetComponent<Renderer>().material.mainTexture.name; } }
 
-	// Job 4.
 	[Fact]
 	public void TheHeroWalksRunsJumpsLandsAndDucks()
 	{
@@ -49,7 +48,7 @@ public class HeroTests : Play
 		Assert.Equal(Player.State.Idle, Hero.state);
 	}
 
-	// Job 5: on the ground friction stops the hero soon after D is let go; a landing from a jump,
+	// On the ground friction stops the hero soon after D is let go; a landing from a jump,
 	// where the scripts set friction 0, does not brake him though the ground takes his fall away.
 	[Fact]
 	public void FrictionStopsTheHeroOnTheGroundButNotWhereHeLandsFromAJump()
@@ -119,7 +118,6 @@ public class HeroTests : Play
 		Assert.Equal(269.5f, Crate("BoxRed").transform.position.x, 2);
 	}
 
-	// Job 5.
 	[Fact]
 	public void TheGravityButtonsAndSliderChangeStateLevelAndLooks()
 	{
@@ -257,7 +255,6 @@ public class HeroTests : Play
 		Assert.Equal(GravityManager.State.Zero, Gravity.state);
 	}
 
-	// Job 6.
 	[Fact]
 	public void TheCameraFollowsShiftsZoomsToTheMapAndBack()
 	{

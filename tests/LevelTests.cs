@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 2, level loading; job 11, the finish and the doors; job 12, the pause menu.
+// Level loading, the finish and the doors, the pause menu.
 public class LevelTests : Play
 {
 	static bool On(string name) { return Engine.Find(name).activeSelf; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 3, the menu level: scores, times, locks, bonuses and the warps.
+// The menu level: scores, times, locks, bonuses and the warps.
 public class MenuTests : Play
 {
 	[Fact]

@@ -1,14 +1,13 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 14 to 20, the level pieces: switches and colour panels, pressure buttons, boxes, the key box,
+// The level pieces: switches and colour panels, pressure buttons, boxes, the key box,
 // teleporters, minecarts and the moving pieces.
 public class PieceTests : Play
 {
 	static T Get<T>(string name) { return Engine.Find(name).GetComponentInChildren<T>(); }
 	static Vector3 Speed(string name) { return Get<Rigidbody>(name).velocity; }
 
-	// Job 14
 	[Fact]
 	public void ASwitchOpensItsGateAndLowersItsSpearForItsTimeAndPausingHoldsTheCount()
 	{
@@ -78,7 +77,6 @@ public class PieceTests : Play
 		Assert.Equal("PanelDim", band.R.material.mainTexture.name);
 	}
 
-	// Job 15
 	[Fact]
 	public void APressureButtonTurnsItsBlocksOnceAndLocksItsPartnerWhileHeld()
 	{
@@ -97,7 +95,6 @@ public class PieceTests : Play
 		Assert.True(button1.buttonCollider.enabled);
 	}
 
-	// Job 16
 	[Fact]
 	public void RedBoxesFallBlueRiseGreyStayAndRedMeetingBlueAlongGravityBothTurnOffOnTheGrid()
 	{
@@ -188,7 +185,6 @@ public class PieceTests : Play
 		Assert.True(!off.IsSleeping() && off.detectCollisions && fx.enableEmission);
 	}
 
-	// Job 17
 	[Fact]
 	public void TheKeyBoxIsPushedCarriedByTheBoxTeleporterAndOpensTheKeyGateAndItsLossShowsTheBanner()
 	{
@@ -216,7 +212,6 @@ public class PieceTests : Play
 		Assert.False(Get<KeyGate>("KeyGate").gateCollider.enabled);
 	}
 
-	// Job 18
 	[Fact]
 	public void ATeleporterCarriesTheHeroToItsReceiverLimitsGravityAndWorksAgainAfterTheHeroLeaves()
 	{
@@ -259,7 +254,6 @@ public class PieceTests : Play
 		Assert.Equal(GravityManager.State.Negative, GravityManager.Instance.state);
 	}
 
-	// Job 19
 	[Fact]
 	public void LandingOnAMinecartRidesItJumpsAndAGravityChangeThrowsTheHeroOff()
 	{
@@ -293,7 +287,6 @@ public class PieceTests : Play
 		Assert.Equal(Player.State.Death, Hero.state);
 	}
 
-	// Job 20
 	[Fact]
 	public void APlatformStartsOnTouchCarriesTheHeroAndPausesWithTheGame()
 	{

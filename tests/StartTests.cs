@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 1, the title, and the start of the game.
+// The title, and the start of the game.
 public class StartTests : Play
 {
 	[Fact]
