@@ -102,9 +102,7 @@ public class Button : MonoBehaviour
             animation.Play("Down");
             Button_On.Play();
             offMessage.Send();
-            float num = Blocks.Count;
-
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < Blocks.Count; i++)
             {
                 Blocks[i].Rotate(0, 180, 0);
             }

@@ -12,8 +12,7 @@ public class CameraShift : MonoBehaviour {
         if (collider.gameObject.layer == LayerMask.NameToLayer("Player"))
         {
             // The target is offset by another -15, so the default cameraZ of -15 gives -30.
-            float shiftDistance = cameraZ + (-15);
-            GameCamera.Instance.CameraShift(shiftDistance, time);
+            GameCamera.Instance.CameraShift(cameraZ - 15, time);
         }
     }
 }

@@ -80,7 +80,7 @@ public class FinishGate : MonoBehaviour {
 		if(size > 5f && ratio < 1.5f) {
 			scoringGRP.transform.localScale *= 0.6f;
 		} else {
-			float multi = (float)(Screen.width + 2500) / 4420f;
+			float multi = (Screen.width + 2500) / 4420f;
 			Vector3 tempVec = (multi * scoringGRP.transform.localScale);
 			scoringGRP.transform.localScale = tempVec;
 		}
@@ -129,8 +129,6 @@ public class FinishGate : MonoBehaviour {
 		yield return new WaitForSeconds(2f);
 		
 		StartCoroutine("ScoringBackdrop_Coroutine");
-		
-		int i = 0;
 		
 		HUDManager.Instance.HideJoystick();
 		
@@ -230,9 +228,9 @@ public class FinishGate : MonoBehaviour {
 		
 		// Shows Scoring[0] at once. The loop then shows it again with the rest, so the list needs
 		// at least 16 entries.
-		Scoring[i].SetActive(true);
+		Scoring[0].SetActive(true);
 		
-		for(i = 0; i < 16; i++) {
+		for(int i = 0; i < 16; i++) {
 			
 			// Waits 0.8 s before each even index up to 12 and 1.5 s before the last, plus 0.4 s
 			// after each entry.

@@ -363,14 +363,12 @@ public class GameManager : MonoBehaviour
 
 	public void LoadLevel (int level)
 	{
-		Level level1 = FindLevel(level);
-		LoadLevel(level1);
+		LoadLevel(FindLevel(level));
 	}
 
 	public void LoadLevel (string level)
 	{
-		Level level1 = FindLevel(level);
-		LoadLevel(level1);
+		LoadLevel(FindLevel(level));
 	}
 
 	public void LoadLevel (Level level)
@@ -390,8 +388,7 @@ public class GameManager : MonoBehaviour
 		// Waiting one frame lets the Loading panel set in StartLoadLevel draw before the scene
 		// load starts.
 		yield return null;
-		AsyncOperation load = new AsyncOperation();
-		load = Application.LoadLevelAsync(level.name);
+		AsyncOperation load = Application.LoadLevelAsync(level.name);
 
 		while (!load.isDone)
 		{
@@ -469,14 +466,12 @@ public class GameManager : MonoBehaviour
 	{
 		// Returns null when no level has that number; List.Find gives the default value on no
 		// match.
-		Level level1 = levels.Find(x => x.number == level);
-		return level1;
+		return levels.Find(x => x.number == level);
 	}
 
 	public Level FindLevel (string level)
 	{
-		Level level1 = levels.Find(x => x.name == level);
-		return level1;
+		return levels.Find(x => x.name == level);
 	}
 
 	public void SetLevel ()

@@ -172,8 +172,7 @@ public class GravityManager : MonoBehaviour
 	public void UpdateSlider()
 	{
 		// take the gravity levels and map them to a slider value
-		float value = RemapFloat(level, lowerLevel, upperLevel, 0,1);
-		sliderValue = value;
+		sliderValue = RemapFloat(level, lowerLevel, upperLevel, 0,1);
 		slider.value = sliderValue;
 		
 		// Label Value

@@ -219,7 +219,7 @@ public class HUDManager : MonoBehaviour
 			}
 			else if (awardState == AwardState.Silver)
 			{
-				fraction = .66666666f;
+				fraction = 2f/3f;
 		
 				float adjustedCurrentTime = currentTime - goldEggTime;
 				float adjustedSilverEggTime = silverEggTime - goldEggTime;
@@ -229,7 +229,7 @@ public class HUDManager : MonoBehaviour
 			else if (awardState == AwardState.Bronze)
 			{
 				
-				fraction = .33333335f;
+				fraction = 1f/3f;
 				float adjustedCurrentTime = currentTime - silverEggTime;
 				float adjustedBronzeEggTime = bronzeEggTime - silverEggTime;
 				fraction -= 1f/3f/adjustedBronzeEggTime*adjustedCurrentTime;

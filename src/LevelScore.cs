@@ -36,8 +36,7 @@ public class LevelScore : MonoBehaviour
 		{
 			// levelScores and levelTimes are indexed by level number, so they need more than
 			// associatedLevel entries.
-			int currentScore = GameManager.Instance.levelScores[associatedLevel];
-			this.currentScore = currentScore;
+			currentScore = GameManager.Instance.levelScores[associatedLevel];
 		}
 		else
 		{
@@ -53,8 +52,7 @@ public class LevelScore : MonoBehaviour
 	{
 		if(associatedLevel > 0)
 		{
-			int currentTime = GameManager.Instance.levelTimes[associatedLevel];
-			this.currentTime = currentTime;
+			currentTime = GameManager.Instance.levelTimes[associatedLevel];
 			// 125 s shows as 02:05. Minutes are not capped, so 6000 s shows "100".
 			int currentMinutes = currentTime / 60;
 			int currentSeconds = currentTime % 60;

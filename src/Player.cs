@@ -149,7 +149,7 @@ public class Player : MonoBehaviour {
         MyRigidbody = GetComponent<Rigidbody>();
 
         //Collider, GaryRealRig
-        foreach (Transform child in base.gameObject.GetComponentsInChildren<Transform>()) {
+        foreach (Transform child in gameObject.GetComponentsInChildren<Transform>()) {
             if (rig && collider) {
                 break;
             }
@@ -279,8 +279,8 @@ public class Player : MonoBehaviour {
             if (!pushing) {
                 //Look at minecart mouse direction//
                 rotation = Quaternion.LookRotation(Vector3.forward, -GravityManager.Instance.gravity.normalized);
-                iTween.RotateUpdate(rigRotator.gameObject, iTween.Hash("rotation", rotation.eulerAngles, "islocal", true, "time", rotationEaseTime));
-                iTween.RotateUpdate(rigDirector.gameObject, iTween.Hash("rotation", direction.eulerAngles, "islocal", true, "time", rotationEaseTime));
+                iTween.RotateUpdate(rigRotator, iTween.Hash("rotation", rotation.eulerAngles, "islocal", true, "time", rotationEaseTime));
+                iTween.RotateUpdate(rigDirector, iTween.Hash("rotation", direction.eulerAngles, "islocal", true, "time", rotationEaseTime));
             }
 
             return;
@@ -436,8 +436,8 @@ public class Player : MonoBehaviour {
         direction = Quaternion.LookRotation(side, Vector3.up);   
 
         //Rotate to direction//
-        iTween.RotateUpdate(rigRotator.gameObject, iTween.Hash("rotation", rotation.eulerAngles, "islocal", true, "time", rotationEaseTime));
-        iTween.RotateUpdate(rigDirector.gameObject, iTween.Hash("rotation", direction.eulerAngles, "islocal", true, "time", rotationEaseTime));
+        iTween.RotateUpdate(rigRotator, iTween.Hash("rotation", rotation.eulerAngles, "islocal", true, "time", rotationEaseTime));
+        iTween.RotateUpdate(rigDirector, iTween.Hash("rotation", direction.eulerAngles, "islocal", true, "time", rotationEaseTime));
 
 
         //Flash when damage taken//
@@ -690,7 +690,7 @@ public class Player : MonoBehaviour {
         SetState(State.Jump);
 
         // Passing the player's own object clears the ground list while jumping.
-        RemoveGround(base.gameObject);
+        RemoveGround(gameObject);
 
         //Achievements//
         SocialManager.Instance.IncrementAchievement("ACHIEVEMENT_ID_JUMP");
@@ -1513,8 +1513,8 @@ public class Player : MonoBehaviour {
 	        SetState(State.None);
 
             //Set GameManager//
-            if(GameManager.Instance.GameState == global::GameManager.State.Respawn) {
-                GameManager.Instance.GameState = global::GameManager.State.Play;
+            if(GameManager.Instance.GameState == GameManager.State.Respawn) {
+                GameManager.Instance.GameState = GameManager.State.Play;
             }
 
 	        Idle();
@@ -1547,8 +1547,8 @@ public class Player : MonoBehaviour {
 		transform.rotation = Quaternion.identity;
 
         //Set state//
-        if (GameManager.Instance.GameState == global::GameManager.State.Respawn) {
-            GameManager.Instance.GameState = global::GameManager.State.Play;
+        if (GameManager.Instance.GameState == GameManager.State.Respawn) {
+            GameManager.Instance.GameState = GameManager.State.Play;
         }
         Idle();
     }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ScreenFadeInOut : MonoBehaviour {
     public static ScreenFadeInOut Instance { get; private set; }
-	public UnityEngine.GUITexture HUDFade;
+	public GUITexture HUDFade;
 	public bool sceneEnding;
 	public bool nextLevel;
 	public bool mainMenu;
