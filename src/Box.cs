@@ -507,9 +507,9 @@ public class Box : MonoBehaviour
                             {
                                 if (item.collider)
                                 {
-                                    string name = LayerMask.LayerToName(item.gameObject.layer);
+                                    string layerName = LayerMask.LayerToName(item.gameObject.layer);
 
-                                    if (name == "Box" || name == "Ground" || name == "Spikes")
+                                    if (layerName == "Box" || layerName == "Ground" || layerName == "Spikes")
                                     {
                                         // CheckAbove requires both contacts to lie along the
                                         // gravity axis and to face roughly the same way (dot

@@ -12,7 +12,7 @@ public class Cockroach : MonoBehaviour {
     float temp;
     bool walking;
     public bool farEnd;
-    Vector3 tempPosition, positionAdjust;
+    Vector3 startPosition, positionAdjust;
     public float squishTime = 2.5f;
     public float maxDistance = 5, walkSpeed = 2, DamageDealt = 0.1f;
     public Animation animation;
@@ -24,7 +24,7 @@ public class Cockroach : MonoBehaviour {
     void Start()
     {
         myTransform = gameObject.transform;
-        tempPosition = gameObject.transform.position;
+        startPosition = gameObject.transform.position;
         positionAdjust = new Vector3(maxDistance, 0, 0);
         Vector3 tempScale = gameObject.transform.localScale * sizeMultiplier;
         gameObject.transform.localScale = tempScale;
@@ -39,12 +39,12 @@ public class Cockroach : MonoBehaviour {
         }
 
         // The far-end flag makes sure each boundary rotates the roach only once per crossing.
-        if (myTransform.position.x < tempPosition.x && farEnd)
+        if (myTransform.position.x < startPosition.x && farEnd)
         {
             farEnd = false;
             myTransform.Rotate(0, 180, 0);
         }
-        if (myTransform.position.x > tempPosition.x + positionAdjust.x && !farEnd)
+        if (myTransform.position.x > startPosition.x + positionAdjust.x && !farEnd)
         {
             farEnd = true;
             myTransform.Rotate(0, -180, 0);

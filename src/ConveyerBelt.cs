@@ -3,13 +3,13 @@ using UnityEngine;
 public class ConveyerBelt : MonoBehaviour {
 
 	public float conveyerSpeed = 5f;
-	Rigidbody MyRigidbody;
+	Rigidbody playerRigidbody;
 	Vector3 pushForce = Vector3.zero;
 
 	// Use this for initialization
 	void Start () {
 		// Caches the player's Rigidbody once, so the player must exist before this Start runs.
-		MyRigidbody = Player.Instance.GetComponent<Rigidbody>();
+		playerRigidbody = Player.Instance.GetComponent<Rigidbody>();
 	}
 	
 	void OnTriggerStay(Collider collision) {
@@ -19,8 +19,8 @@ public class ConveyerBelt : MonoBehaviour {
 				
 				// Pushes only while the player stands idle and moves slower than 2.5, giving an
 				// acceleration of conveyerSpeed*16, which is 80 at the default speed of 5.
-				if(MyRigidbody.velocity.magnitude < 2.5f && !Player.Instance.walkingLeft && !Player.Instance.walkingRight) {
-					MyRigidbody.AddForce(pushForce * 16f, ForceMode.Acceleration);
+				if(playerRigidbody.velocity.magnitude < 2.5f && !Player.Instance.walkingLeft && !Player.Instance.walkingRight) {
+					playerRigidbody.AddForce(pushForce * 16f, ForceMode.Acceleration);
 				}
 			}
 			

@@ -21,16 +21,16 @@ public class InfoPage : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         if (Info_BUTTON.Instance.canShowHelp && help && !showHelp) {
-            Vector3 localPosition = Vector3.zero;
+            Vector3 panelPosition = Vector3.zero;
             if (upsideDown)
-                localPosition = this.gameObject.transform.position + new Vector3(0, -0.84f, 0);
+                panelPosition = this.gameObject.transform.position + new Vector3(0, -0.84f, 0);
             else
-                localPosition = this.gameObject.transform.position + new Vector3(0, .3f, 0);
+                panelPosition = this.gameObject.transform.position + new Vector3(0, .3f, 0);
             // Keeps the panel horizontally centred on the camera and 11 units in front of it on z;
             // only the y offset follows this trigger, lower when the level is upside down.
-            localPosition.z = GameCamera.Instance.transform.position.z + 11;
-            localPosition.x = GameCamera.Instance.transform.position.x;
-            infoScreen.gameObject.transform.position = localPosition;
+            panelPosition.z = GameCamera.Instance.transform.position.z + 11;
+            panelPosition.x = GameCamera.Instance.transform.position.x;
+            infoScreen.gameObject.transform.position = panelPosition;
             infoScreen.gameObject.SetActive(true);
             questionMark.gameObject.SetActive(false);
             GameManager.Instance.GameState = GameManager.State.Info;
@@ -78,14 +78,14 @@ public class InfoPage : MonoBehaviour {
                 // sleep.
                 Player.Instance.GetComponent<Rigidbody>().sleepThreshold = 0;
                 Info_BUTTON.Instance.helpActive();
-                Vector3 localPosition = Vector3.zero;
+                Vector3 panelPosition = Vector3.zero;
                 if (upsideDown)
-                    localPosition = this.gameObject.transform.position + new Vector3(0, -0.84f, 0);
+                    panelPosition = this.gameObject.transform.position + new Vector3(0, -0.84f, 0);
                 else
-                    localPosition = this.gameObject.transform.position + new Vector3(0, .3f, 0);
-                localPosition.z = GameCamera.Instance.transform.position.z + 11;
-                localPosition.x = GameCamera.Instance.transform.position.x;
-                infoScreen.gameObject.transform.position = localPosition;
+                    panelPosition = this.gameObject.transform.position + new Vector3(0, .3f, 0);
+                panelPosition.z = GameCamera.Instance.transform.position.z + 11;
+                panelPosition.x = GameCamera.Instance.transform.position.x;
+                infoScreen.gameObject.transform.position = panelPosition;
                 infoScreen.gameObject.SetActive(true);
                 questionMark.gameObject.SetActive(false);
                 GameManager.Instance.GameState = GameManager.State.Info;

@@ -36,12 +36,12 @@ public class MenuManager : MonoBehaviour {
 	void GetPanels() {
         // Panels are added grouped in enum order: Loading, HUD, Splash.
         Array arr = Enum.GetValues(typeof(Panel.Type)); // Value might be 0,1,2
-        UIPanel[] emm = gameObject.GetComponentsInChildren<UIPanel>();
+        UIPanel[] childPanels = gameObject.GetComponentsInChildren<UIPanel>();
         panels = new List<Panel>();
 
         foreach(Panel.Type enumValue in arr) // enumValue will be 0,1,2
         {
-            foreach(UIPanel UI in emm) {
+            foreach(UIPanel UI in childPanels) {
                 // A substring match means one UIPanel whose name holds several type names is added
                 // once per type, and several panels can share a type.
                 if (UI.name.Contains(enumValue.ToString())) { //uses the contains function in case there is more than one UI panel with the same name

@@ -21,7 +21,7 @@ public class Platforms : MonoBehaviour
 
     Transform myTransform;
     Transform playerTransform;
-    private bool quit;
+    private bool started;
     private float currentX;
     private float currentY;
     public bool beenTouched;
@@ -42,7 +42,7 @@ public class Platforms : MonoBehaviour
         {
             StartCoroutine("Move_Coroutine");
             // Marks motion as started so the first touch does not start a second coroutine.
-            quit = true;
+            started = true;
         }
 	}
 	
@@ -85,9 +85,9 @@ public class Platforms : MonoBehaviour
             playerOn = true;
             beenTouched = true;
             startX = myTransform.position.x;
-            if (!quit)
+            if (!started)
             {
-                quit = true;
+                started = true;
                 StartCoroutine("Move_Coroutine");
             }
         }

@@ -27,11 +27,11 @@ public class Teleporter : MonoBehaviour
         }
     }
 
-    void OnTriggerEnter(Collider trigger)
+    void OnTriggerEnter(Collider other)
     {
         if (online)
         {
-            string layer = LayerMask.LayerToName(trigger.gameObject.layer);
+            string layer = LayerMask.LayerToName(other.gameObject.layer);
             if (layer == "Player")
             {
                 // Goes offline first so the player cannot trigger it again while the teleport
@@ -143,9 +143,9 @@ public class Teleporter : MonoBehaviour
     /// The sender comes back online half a second after the player leaves. The receiver is taken
     /// offline in Send_Coroutine, and only its own exit later brings it back.
     /// </summary>
-    IEnumerator OnTriggerExit(Collider trigger)
+    IEnumerator OnTriggerExit(Collider other)
     {
-        string layer = LayerMask.LayerToName(trigger.gameObject.layer);
+        string layer = LayerMask.LayerToName(other.gameObject.layer);
         if (layer == "Player" && !online)
         {
             yield return new WaitForSeconds(.5f);

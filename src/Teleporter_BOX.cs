@@ -14,12 +14,12 @@ public class Teleporter_BOX : MonoBehaviour
     public float time;
     public AudioSource teleportStart;
 
-    void OnTriggerEnter(Collider trigger)
+    void OnTriggerEnter(Collider other)
     {
         if (online)
         {
-            string layer = LayerMask.LayerToName(trigger.gameObject.layer);
-            if (layer == "Box" && trigger.tag == "KeyBox")
+            string layer = LayerMask.LayerToName(other.gameObject.layer);
+            if (layer == "Box" && other.tag == "KeyBox")
             {
                 SetActive(false);
                 Send();
